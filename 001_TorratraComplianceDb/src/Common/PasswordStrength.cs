@@ -1,0 +1,10 @@
+namespace Torratra.Compliance.Resources
+{
+    public enum PasswordStrength
+    {
+        Invalid,
+        Low,
+        Medium,
+        High
+    }
+}

@@ -1,0 +1,12 @@
+namespace Torratra.Compliance.Resources
+{
+    public enum SignatureReasons
+    {
+        Approved,
+        Authorship,
+        MeasuredAccordingToSop,
+        Release,
+        ResultsCheck,
+        Reviewed
+    }
+}

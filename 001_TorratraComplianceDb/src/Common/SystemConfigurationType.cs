@@ -1,0 +1,8 @@
+namespace Torratra.Compliance.Resources
+{
+    public enum SystemConfigurationType
+    {
+        PasswordConfiguration,
+        SignatureConfiguration
+    }
+}

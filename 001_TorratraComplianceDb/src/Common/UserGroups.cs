@@ -1,0 +1,9 @@
+namespace Torratra.Compliance.Resources
+{
+    public enum UserGroups
+    {
+        Administrator,
+        LaboratoryManager,
+        RoutineUser
+    }
+}

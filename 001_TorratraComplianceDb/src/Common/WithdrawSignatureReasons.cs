@@ -1,0 +1,10 @@
+namespace Torratra.Compliance.Resources
+{
+    public enum WithdrawSignatureReasons
+    {
+        Rejected,
+        IncorrectSampleData,
+        IncorrecSamplePreparation,
+        SOPNotFollowed
+    }
+}

@@ -1,0 +1,10 @@
+namespace Torratra.DataTypes
+{
+    /* To convert the serialized data back into a C# object,
+     * call System.Enum.Parse() */
+    public enum Baseline
+    {
+        Off = 0,
+        On = 1
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+
+namespace Torratra.DataTypes.OperatingProcedures
+{
+	public class Region
+	{
+		public Region(Single start, Single end)
+		{
+			this.Start = start;
+			this.End = end;
+		}
+
+		public Region(Double start, Double end)
+		{
+			this.Start = (Single)start;
+			this.End = (Single)end;
+		}
+
+		public Single Start { get; set; }
+		public Single End { get; set; }
+	}
+}
