@@ -3,7 +3,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Torratra.Common {
     public static class DeepClone {
-        public static T CloneObject<T>(T obj) {
+        public static T CloneObject<T>(this T obj) {
             using (var ms = new MemoryStream()) {
                 var formatter = new BinaryFormatter();
                 formatter.Serialize(ms, obj);

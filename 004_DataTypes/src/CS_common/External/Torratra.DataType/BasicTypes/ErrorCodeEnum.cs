@@ -1,0 +1,55 @@
+namespace Torratra.DataTypes
+{
+    /// <summary>
+    /// What went wrong; 0 is no error. Device, session and view-model codes side by side, spelled as their callers spell them.
+    /// </summary>
+    public enum ErrorCodeEnum
+    {
+        A5VersionFailed = 1,
+        BAD_PARAMETER,
+        BadArgument,
+        BadData,
+        BadFilePath,
+        CANCELED,
+        CommandFailed,
+        CommandResponseFailed,
+        CommunicationCouldNotSetTimeout,
+        CommunicationPortErros,
+        CommunicationTimeout,
+        CouldNotDownloadFirmwareFile,
+        CouldNotListStjLibraries,
+        CouldNotListUserLibraries,
+        CouldNotListWysriLibraries,
+        DEVICE_READ_ERROR,
+        DataDownloadError,
+        DataPutError,
+        Dump,
+        ExhaustedAttempts,
+        FileDownloadCheckSum,
+        FileDownloadCount,
+        FileNotFoundOnDevice,
+        FunctionNotSupported,
+        INSTRUMENT,
+        INTERLOCK,
+        INVALID_RESPONSE,
+        InterlockFailure,
+        InterlockUnSafe,
+        InvalidLenght,
+        ListRecentAcquisitionsFailed,
+        ListStjDirectoryFailed,
+        MAGSWITCH,
+        MT_EC_COMQAS_NOTCALIBRATED,
+        MT_EC_COMQAS_SMARTTIP_NOTCALIBRATION,
+        MT_EC_MINIPAL_INTERLOCK_NOTSET,
+        NoDataToParse,
+        OPERATION_NOT_CONFIGURED,
+        PROGRAMMER_BER,
+        PacketMissing,
+        ReadError,
+        RenameLibraryFailed,
+        ResourceNotFound,
+        TooManyDownloadAttempts,
+        UpdateMqxFailed,
+        UploadEncryptedLibraryFailed
+    }
+}

@@ -1,0 +1,9 @@
+namespace SlxdiEnumsAndConstants
+{
+    public enum GenericState
+    {
+        Valid,
+        Failed,
+        Warning
+    }
+}
