@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Torratra.Common;
-using Torratra.DataTypes.CalibrationProcedures;
 using Torratra.DataTypes.Library;
 using Torratra.DataTypes.OperatingProcedures;
 using Torratra.DataTypes.Sample;
-using Torratra.DataTypes.Properties;
-using Torratra.DataTypes.Training;
 
 // ReSharper disable once CheckNamespace
 namespace Torratra.DataTypes
@@ -58,7 +55,7 @@ namespace Torratra.DataTypes
 					str = DataTypesStrings.EVENT_INFORMATION;
 					break;
 				case EventType.Warning:
-					str = DataTypesStrings.EVENT_ERROR;
+					str = DataTypesStrings.EVENT_WARNING;
 					break;
 				default:
 					str = DataTypesStrings.UNDEFINED;
@@ -469,7 +466,7 @@ namespace Torratra.DataTypes
                     {
                         ResultType = ResultType.Mixture,
                         Name = correlationItem.Name,
-                        SourceLibraryName = correlationItem.Source,
+                        SourceLibraryName = correlationItem.SourceLibrary,
                         Intensities = correlationItem.Intensities,
                         FirstWavenumber = correlationItem.FirstWavenumber,
                         IntensitiesCount = correlationItem.IntensitiesCount,

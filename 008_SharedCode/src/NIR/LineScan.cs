@@ -43,11 +43,11 @@ namespace Torratra.Instruments.Devices
 
                 if (s[3].Contains("CCW"))
                 {
-                    r.Direction = AngularDirection.CounterClockwise;
+                    r.Direction = AngularDirection.CounterClockWise;
                 }
                 else
                 {
-                    r.Direction = AngularDirection.Clockwise;
+                    r.Direction = AngularDirection.ClockWise;
                 }
 
                 Int32 offset;

@@ -13,11 +13,11 @@ namespace Torratra.Compliance.Sql
       _dbConnection = dbConnection;
       if (_dbConnection.Connect())
       {
+        EventsQuery = new EventsQuery(_dbConnection);
         LibraryQuery = new LibraryQuery(_dbConnection);
         LibSignatureQuery = new LibSignatureQuery(_dbConnection, EventsQuery);
         TrainingQuery = new TrainingQuery(_dbConnection);
         TrainingSignatureQuery = new TrainingSignatureQuery(dbConnection, EventsQuery);
-        EventsQuery = new EventsQuery(_dbConnection);
         UsersQuery = new UsersQuery(_dbConnection);
         VersionInfoQuery = new VersionInfoQuery(_dbConnection);
         SystemConfigurationQuery = new SystemConfigurationQuery(_dbConnection);

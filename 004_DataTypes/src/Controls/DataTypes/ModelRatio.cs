@@ -5,7 +5,7 @@ using Torratra.Common;
 
 namespace Torratra.DataTypes.OperatingProcedures
 {
-	public class RatioMethod : Torratra.DataTypes.BaseModel
+	public class RatioMethod : BaseModel
 	{
 		public RatioMethod()
 		{

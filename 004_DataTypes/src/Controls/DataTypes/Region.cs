@@ -2,8 +2,10 @@ using System;
 
 namespace Torratra.DataTypes.OperatingProcedures
 {
+	[Serializable]
 	public class Region
 	{
+		[Newtonsoft.Json.JsonConstructor]
 		public Region(Single start, Single end)
 		{
 			this.Start = start;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Torratra.Common;
 using Torratra.DataTypes.Enums;
-using Torratra.DataTypes.EventLog.Logger;
 using Torratra.DataTypes.OperatingProcedures;
 using Torratra.DataTypes.VirtualObjects;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Torratra.Common;
-using Torratra.DataTypes.EventLog;
 using Torratra.DataTypes.OperatingProcedures;
 using Torratra.DataTypes.Sample;
 using Torratra.DataTypes.Settings;

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Reflection;
+using FluentNHibernate;
 using FluentNHibernate.Cfg;
 using FluentNHibernate.Cfg.Db;
 using SessionFactory = FluentNHibernate.Cfg.FluentConfiguration;
@@ -42,7 +45,7 @@ namespace Torratra.Compliance.SQL
                 _configuation = Fluently.Configure().Database(sqliteConfig).Mappings(
                     (m) =>
                     {
-                        m.FluentMappings.AddFromAssembly(assembly);
+                        MappingTypes(assembly).ForEach(t => m.FluentMappings.Add(t));
                     });
 
                 Factory = _configuation.BuildSessionFactory();
@@ -57,6 +60,24 @@ namespace Torratra.Compliance.SQL
             return returnValue;
         }
 
+
+        /// <summary>
+        /// The mappings of the assembly. Its WPF types can't be loaded where WPF is missing (Mono): they are passed over.
+        /// </summary>
+        private static List<Type> MappingTypes(Assembly assembly)
+        {
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types;
+            }
+
+            return types.Where(t => t != null && !t.IsAbstract && typeof(IMappingProvider).IsAssignableFrom(t)).ToList();
+        }
 
         private bool ConfigureInitialDatabase()
         {

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+
+namespace Torratra.DataTypes
+{
+    /// <summary>
+    /// A named group of spectra in the spectra workspace (recent acquisitions, averages, a user group or a library).
+    /// </summary>
+    public class SpectrumGroup
+    {
+        public SpectrumGroup(int id, string groupName, string groupFilePath, bool enabled, bool local)
+        {
+            Id = id;
+            GroupName = groupName;
+            GroupFilePath = groupFilePath;
+            Enabled = enabled;
+            Local = local;
+            Description = string.Empty;
+            Spectra = new List<SpectrumItem>();
+        }
+
+        /// <summary>
+        /// Gets or sets the position of the group in the workspace.
+        /// </summary>
+        public int Id { get; set; }
+
+        public string GroupName { get; set; }
+
+        public string GroupFilePath { get; set; }
+
+        public string Description { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public bool Local { get; set; }
+
+        public bool IsChecked { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether spectra may not be copied into the group.
+        /// </summary>
+        public bool Protected { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the group changed since it was loaded or saved.
+        /// </summary>
+        public bool Modified { get; set; }
+
+        public List<SpectrumItem> Spectra { get; set; }
+
+        public int Count
+        {
+            get { return Spectra.Count; }
+        }
+
+        /// <summary>
+        /// Gets the <see cref="SpectrumItem.Id" /> the next added spectrum gets.
+        /// </summary>
+        public int ChildIdentifierCounter { get; private set; }
+
+        /// <summary>
+        /// Adds a spectrum to the group; the spectrum gets the group as parent and a new id.
+        /// </summary>
+        public void AddChild(SpectrumItem child)
+        {
+            child.Parent = this;
+            child.Id = ChildIdentifierCounter++;
+            Spectra.Add(child);
+        }
+
+        public void RemoveChildWithId(int id)
+        {
+            Spectra.RemoveAll(x => x.Id == id);
+        }
+
+        public void ClearSpectra()
+        {
+            Spectra.Clear();
+        }
+    }
+}
