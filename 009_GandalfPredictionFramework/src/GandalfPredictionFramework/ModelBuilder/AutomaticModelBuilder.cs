@@ -67,9 +67,9 @@ namespace IxbeRo.ModelBuilder
 			processedModel.AxisUnit = spectralRangeUnitType.Unknown;
 
 			var inbase = new spectralRangeType();
-			inbase.AxisStart = _dataSet.XAxisScale.Min;
-			inbase.AxisEnd = _dataSet.XAxisScale.Max;
-			inbase.AxisDelta = _dataSet.XAxisScale.Delta;
+			inbase.AxisStart = (double)_dataSet.XAxisScale.Min;
+			inbase.AxisEnd = (double)_dataSet.XAxisScale.Max;
+			inbase.AxisDelta = (double)_dataSet.XAxisScale.Delta;
 			processedModel.InBase = inbase;
 
 			processedModel.Name = modelName;
@@ -173,7 +173,7 @@ namespace IxbeRo.ModelBuilder
 		// builds a velvivelPCATransformBlockType based on the trainingsset and the provided template
 		private blockType Build_PCAPredictBlock(ModelBuilderDirective_velvivelPCAPredictBlockType templateBlock, DataSet dataset)
 		{
-			_dataSet.Validate(DataSet.DatasetValidationMode.BuildModel);
+			_dataSet.Validate(DataSet.DatasetValidationMode.BuildClassificationModel);
 
 			gcSimcaModelWrapper.EnumPretreatmentType pretreatment;
 			gcSimcaStatsWrapper.EnumThresholdType distanceMeasure;

@@ -135,7 +135,7 @@ namespace IxbeRo.Prediction
 				_cppWrapper = new gcPredictionEngineWrapper(ms);
 			}
 
-			data.Validate(DataSet.DatasetValidationMode.Predict);
+			data.Validate(DataSet.DatasetValidationMode.Prediction);
 			return _cppWrapper.Predict(data);
 		}
 	}

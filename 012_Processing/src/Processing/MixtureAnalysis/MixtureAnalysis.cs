@@ -154,14 +154,14 @@ namespace Torratra.Processing
         public Tuple<List<int>, float, int>
             ModelEfficient(float[] dict, float[] mixtureElt)
         {
-            var result = new float[_libSize];
+            var result = new float[dict.Length / _spectrumSize];
             var tmpDict = new float[dict.Count()];
-            Array.Copy(_dict, tmpDict, _dict.Length);
+            Array.Copy(dict, tmpDict, dict.Length);
             var tmpMixtureElt = new float[mixtureElt.Count()];
             Array.Copy(mixtureElt, tmpMixtureElt, mixtureElt.Length);
-            nnls_(tmpDict, _mda, _m, _n, tmpMixtureElt, result, _rnorm, _w, _zz, _index, _mode);
+            nnls_(tmpDict, _mda, _m, new[] {result.Length}, tmpMixtureElt, result, _rnorm, new float[result.Length], _zz, new int[result.Length], _mode);
             var candidates = new List<int>();
-            for (var i = 0; i < _libSize; i++)
+            for (var i = 0; i < result.Length; i++)
             {
                 if (Math.Abs(result[i]) > 1e-6)
                 {
@@ -532,7 +532,7 @@ namespace Torratra.Processing
                     var candidate4 = new List<int>();
                     foreach (var x in candidate3)
                     {
-                        if (x != _libSize + 1)
+                        if (x != _libSize)
                         {
                             candidate4.Add(x);
                         }

@@ -74,7 +74,7 @@ namespace Torratra.Processing
                 filterData[ j ] = swData[ j ];
             }
             // Move onto spectrum
-            double min = Math.Abs(filterData.Min());
+            double min = Math.Abs(Math.Min(filterData.Min(), 0));
             for ( int j = 0; j < filterData.Count(); j++ )
             {
                 filterData[ j ]   += min;
