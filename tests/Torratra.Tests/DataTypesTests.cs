@@ -102,6 +102,9 @@ namespace Torratra.Tests
         {
             Assert.Equal(SpectrometerType.M3, "Mira M-3 XTR".GetSpectrometerType());
             Assert.Equal(SpectrometerType.CBExM, "CBEx-M 2".GetSpectrometerType());
+            Assert.Equal(SpectrometerType.MiraM2, "Mira M-2".GetSpectrometerType());
+            Assert.Equal(SpectrometerType.WagonHound_FIT, "WagonHound FIT".GetSpectrometerType());
+            Assert.Equal(SpectrometerType.NorthForkOriginal, "NorthFork Original".GetSpectrometerType());
             Assert.Equal(SpectrometerType.Benchtop, EnumHelper.FromString("Sierra 2"));
             Assert.Equal(AttachmentTipTypes.VialHolder, AttachmentTipTypes.Undefined.AsType(100));
         }

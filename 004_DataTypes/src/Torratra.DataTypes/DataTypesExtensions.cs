@@ -13,6 +13,16 @@ namespace Torratra.DataTypes
     {
         public static SpectrometerType GetSpectrometerType(this string value)
         {
+            // The Linux instruments' families, named in their model names ("Mira M-2", "NorthFork", "WagonHound FIT")
+            var family = value.Replace(" ", string.Empty).Replace("-", string.Empty).Replace("_", string.Empty);
+            foreach (var type in new[] { SpectrometerType.NorthForkOriginal, SpectrometerType.NorthFork, SpectrometerType.XposeYouOriginal,
+                         SpectrometerType.XposeYou, SpectrometerType.FoxCreek, SpectrometerType.RochesterMini, SpectrometerType.MiraM1, SpectrometerType.MiraM2 })
+                if (family.Contains(type.ToString()))
+                    return type;
+            if (family.Contains("WagonHoundFIT"))
+                return SpectrometerType.WagonHound_FIT;
+            if (family.Contains("WagonHoundNIR"))
+                return SpectrometerType.WagonHould_NIR;
             if (value.Contains("M-1") || value.Contains("M1"))
                 return SpectrometerType.M1;
             if (value.Contains("M-2") || value.Contains("M2"))

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Torratra.Instruments.Connections;
 using Torratra.DataTypes;
 using Torratra.DataTypes.DeviceFactoryInformation;
-using Torratra.Instruments.UserSettings;
 
 namespace Torratra.Instruments.Devices
 {

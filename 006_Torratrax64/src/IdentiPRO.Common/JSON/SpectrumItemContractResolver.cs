@@ -51,7 +51,7 @@ namespace Torratra.Common
 
         protected override IList<JsonProperty> CreateProperties(System.Type type, MemberSerialization memberSerialization)
         {
-            return base.CreateProperties(type, memberSerialization).Where(p => _propertiesToInclude.Contains(p.PropertyName)).ToList();
+            return base.CreateProperties(type, memberSerialization).Where(p => type.IsNested || _propertiesToInclude.Contains(p.PropertyName)).ToList();
         }
     }
 }

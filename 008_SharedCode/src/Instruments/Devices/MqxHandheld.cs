@@ -1065,6 +1065,43 @@ namespace Torratra.Instruments.Devices
 
         #region Unsupported
 
+        public Task<ERR> StartOpAcquisition(ERR err, bool matching, Guid OpId)
+        {
+            return Unsupported(err, "Mqx Cannot Run Operating Procedures");
+        }
+
+        public Task<ERR> UploadLinuxPackage(ERR err, byte[] byteArray, string fileName)
+        {
+            return Unsupported(err, "Mqx Cannot Upload Linux Packages");
+        }
+
+        public Task<ERR> FirmwareUpdate(ERR err, string scriptFileName)
+        {
+            return Unsupported(err, "Mqx Cannot Run Firmware Update Scripts");
+        }
+
+        public Task<ERR> RebootDevice(ERR err)
+        {
+            return Unsupported(err, "Mqx Cannot Reboot");
+        }
+
+        public Task<ERR> UploadEncryptedLibrary(ERR err, IEnumerable<string> filePathList)
+        {
+            return Unsupported(err, "Mqx Cannot Upload Encrypted Libraries");
+        }
+
+        public Task<ERR> ListWysriLibraries(ERR err)
+        {
+            return Unsupported(err, "Mqx Cannot List Wysri Libraries");
+        }
+
+        private static Task<ERR> Unsupported(ERR err, string message)
+        {
+            err.SetError(ErrorCodeEnum.INSTRUMENT, message);
+            err.LogError();
+            return Task.FromResult(err);
+        }
+
         #region Firmware Upgrade
         public async Task<ERR> UpdateLinuxMqxFirmware(ERR err, byte[] mqxByteArray, byte[] vcommByteArray)
         {

@@ -3,6 +3,7 @@ using System.Linq;
 using Torratra.Common;
 using Torratra.DataTypes;
 using Torratra.Instruments.Connections;
+using DeviceFactoryInformation = Torratra.DataTypes.DeviceFactoryInformation;
 using System.IO;
 using System.Text;
 using System.Threading.Tasks;

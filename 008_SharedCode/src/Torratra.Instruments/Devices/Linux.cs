@@ -904,7 +904,7 @@ namespace Torratra.Instruments.Devices
                     {
                         Session.SendCommandGetResponse(err, $"ls /torratra/userspectra/{subPath}\r", out var response,
                             ResponseType.StandardTerminated);
-                        if (!err.IsAnError && _rxValidate.RxSubstring(response, 0, 5, out response))
+                        if (!err.IsAnError && _rxValidate.RxSubstring(response, 0, 5, out response, true))
                         {
                             CurrentUserLibraryContents = response.Split(new[] { '\r', '\n' }).ToList()
                                 .Where(i => !string.IsNullOrEmpty(i)).ToList();

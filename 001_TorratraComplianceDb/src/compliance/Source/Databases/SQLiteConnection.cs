@@ -76,7 +76,19 @@ namespace Torratra.Compliance.SQL
                 types = ex.Types;
             }
 
-            return types.Where(t => t != null && !t.IsAbstract && typeof(IMappingProvider).IsAssignableFrom(t)).ToList();
+            return types.Where(t => t != null && IsMapping(t)).ToList();
+        }
+
+        private static bool IsMapping(Type type)
+        {
+            try
+            {
+                return !type.IsAbstract && typeof(IMappingProvider).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         private bool ConfigureInitialDatabase()

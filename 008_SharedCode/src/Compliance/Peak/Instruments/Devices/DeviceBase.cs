@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Torratra.Instruments.Connections;
 using Torratra.Common;
 using Torratra.DataTypes;
-using Torratra.DataTypes.ExtensionMethods;
 using Torratra.DataTypes.UserSettings;
 
 

@@ -1,4 +1,3 @@
-using Torratra.DataTypes.ExtensionMethods;
 
 namespace Torratra.Instruments.Devices
 {

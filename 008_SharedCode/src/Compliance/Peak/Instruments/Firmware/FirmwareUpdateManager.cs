@@ -2,10 +2,7 @@ using System;
 
 using Torratra.Common;
 using Torratra.DataTypes;
-using Torratra.DataTypes.FileTransfer;
-using Torratra.Processing.Communications.FileTransfer;
 using Torratra.Instruments.Devices;
-using Torratra.Processing.Intel;
 
 
 namespace Torratra.Instruments.Firmware

@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Threading.Tasks;
 using Torratra.Common;
-using Torratra.Common.Extensions;
 using Torratra.DataTypes;
 
 namespace Torratra.Instruments.Connections

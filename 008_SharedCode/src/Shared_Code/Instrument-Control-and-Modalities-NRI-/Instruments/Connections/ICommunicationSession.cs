@@ -1,8 +1,6 @@
 using System;
 using Torratra.Common;
-using Torratra.Common.Extensions;
 using Torratra.DataTypes;
-using Torratra.Processing.Numerics;
 
 namespace Torratra.Instruments.BridgeDevices
 {

@@ -98,12 +98,12 @@ namespace Torratra.Instruments.Devices
 
         Task<ERR> UploadEncryptedLibrary(ERR err, IEnumerable<string> filePathList);
 
-        Task<ERR> ListZalvodexLibraries(ERR err);
+        Task<ERR> ListWysriLibraries(ERR err);
 
         Task<ERR> DownloadLogFiles(ERR err);
         System.Text.StringBuilder CombinedLogFiles { get; set; }
 
-        Task<ERR> EnableDisableZalvodexLibrary(ERR err, EnableDisable enableDisable, string libraryName);
+        Task<ERR> EnableDisableWysriLibrary(ERR err, EnableDisable enableDisable, string libraryName);
         Task<ERR> GetStjLibraryVersion(ERR err);
         string StjLibraryVersion { get; set; }
     }

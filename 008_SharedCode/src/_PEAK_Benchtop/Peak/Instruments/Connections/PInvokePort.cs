@@ -85,19 +85,21 @@ namespace Torratra.Instruments.Connections
             public sbyte EofChar;
             public sbyte EvtChar;
             public ushort wReserved1;
-            public uint fBinary;
-            public uint fParity;
-            public uint fOutxCtsFlow;
-            public uint fOutxDsrFlow;
-            public uint fDtrControl;
-            public uint fDsrSensitivity;
-            public uint fTXContinueOnXoff;
-            public uint fOutX;
-            public uint fInX;
-            public uint fErrorChar;
-            public uint fNull;
-            public uint fRtsControl;
-            public uint fAbortOnError;
+            public uint fBinary { get { return Bits(0, 1); } set { Bits(0, 1, value); } }
+            public uint fParity { get { return Bits(1, 1); } set { Bits(1, 1, value); } }
+            public uint fOutxCtsFlow { get { return Bits(2, 1); } set { Bits(2, 1, value); } }
+            public uint fOutxDsrFlow { get { return Bits(3, 1); } set { Bits(3, 1, value); } }
+            public uint fDtrControl { get { return Bits(4, 2); } set { Bits(4, 2, value); } }
+            public uint fDsrSensitivity { get { return Bits(6, 1); } set { Bits(6, 1, value); } }
+            public uint fTXContinueOnXoff { get { return Bits(7, 1); } set { Bits(7, 1, value); } }
+            public uint fOutX { get { return Bits(8, 1); } set { Bits(8, 1, value); } }
+            public uint fInX { get { return Bits(9, 1); } set { Bits(9, 1, value); } }
+            public uint fErrorChar { get { return Bits(10, 1); } set { Bits(10, 1, value); } }
+            public uint fNull { get { return Bits(11, 1); } set { Bits(11, 1, value); } }
+            public uint fRtsControl { get { return Bits(12, 2); } set { Bits(12, 2, value); } }
+            public uint fAbortOnError { get { return Bits(14, 1); } set { Bits(14, 1, value); } }
+            private uint Bits(int shift, int width) { return (Flags >> shift) & ((1u << width) - 1); }
+            private void Bits(int shift, int width, uint value) { var mask = ((1u << width) - 1) << shift; Flags = (Flags & ~mask) | ((value << shift) & mask); }
         }
 
         private struct COMMTIMEOUTS
@@ -544,6 +546,7 @@ namespace Torratra.Instruments.Connections
             var now = DateTime.Now;
 
             byte[] toSend = null;
+            var chunkData = new byte[] { };
 
             var keepGoing = true;
             var sucess = true;
@@ -551,7 +554,6 @@ namespace Torratra.Instruments.Connections
             while (keepGoing)
             {
 
-                var chunkData = new byte[] { };
 
                 if (sucess)
                 {

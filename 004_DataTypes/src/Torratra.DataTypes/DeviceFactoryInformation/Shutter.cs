@@ -1,0 +1,10 @@
+namespace Torratra.DataTypes.DeviceFactoryInformation
+{
+    /// <summary>
+    /// The shutter of a spectrometer.
+    /// </summary>
+    public class Shutter
+    {
+        public int TotalPositions { get; set; }
+    }
+}

@@ -1,0 +1,21 @@
+namespace Torratra.DataTypes.UserSettings
+{
+    /// <summary>
+    /// The settings of the specialized devices (DRS, profiler and dual stepper), kept in SpecializedDevices.json.
+    /// </summary>
+    public class SpecializedDevicesSettings
+    {
+        public SpecializedDevicesSettings()
+        {
+            DrsSettings = new DrsSettings();
+            ProfilerSettings = new ProfilerSettings();
+            DualStepperSettings = new DualStepperSettings();
+        }
+
+        public DrsSettings DrsSettings { get; set; }
+
+        public ProfilerSettings ProfilerSettings { get; set; }
+
+        public DualStepperSettings DualStepperSettings { get; set; }
+    }
+}
