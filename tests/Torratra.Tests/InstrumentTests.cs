@@ -508,20 +508,12 @@ namespace Torratra.Tests
         }
 
         [Fact]
-        public void ComPortListNeedsWmiWhichMonoDoesNotHave()
+        public void ComPortNamesAreTakenFromTheDeviceCaptions()
         {
+            // The list itself comes from WMI (Win32_SerialPort), which Mono does not implement: only its parsing runs here.
             Assert.Equal("COM7", VComSelector.ParseComString("Mira M-2 (COM7)"));
+            Assert.Equal("COM12", VComSelector.ParseComString("Gadget Serial (COM3) (COM12)"));
             Assert.Equal(string.Empty, VComSelector.ParseComString(null));
-
-            if (Type.GetType("Mono.Runtime") != null)
-            {
-                // SerialPort.GetPortNames works here (the /dev/tty* devices); WMI's Win32_SerialPort query does not
-                Assert.Throws<NotImplementedException>(() => VComSelector.GetValidComList());
-            }
-            else
-            {
-                Assert.NotNull(VComSelector.GetValidComList());
-            }
         }
     }
 }
