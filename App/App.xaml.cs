@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Windows;
+using Controllers;
 using Torratra.Common;
 
 namespace Torratra {
@@ -15,7 +16,10 @@ namespace Torratra {
             GlobalParams.IsCompliance = true;
             GlobalParams.SoftwareVersion = Assembly.GetExecutingAssembly().GetName().Version;
 
-            MainWindow = new MainWindow();
+            // Reads the settings files and opens the compliance database, then hands the settings to the main view.
+            var mainWindow = new MainWindow();
+            CommandControllerFactory.InitializeApplication(this, mainWindow);
+            MainWindow = mainWindow;
             MainWindow.Show();
         }
     }

@@ -7,7 +7,7 @@ namespace Torratra.Common {
     public static class JsonTools {
         private const string _logger = "Torratra.Common.JsonTools";
 
-        public static T Deserialize<T>(string data) {
+        public static T Deserialize<T>(this string data) {
             var result = default(T);
 
             try {

@@ -9,7 +9,7 @@ namespace Torratra.Common {
             return new RSACryptoServiceProvider().ToXmlString(true);
         }
 
-        public static string GetPublicProperties(string rsaXmlParameters) {
+        public static string GetPublicProperties(this string rsaXmlParameters) {
             var rsa = new RSACryptoServiceProvider();
             rsa.FromXmlString(rsaXmlParameters);
             return rsa.ToXmlString(false);

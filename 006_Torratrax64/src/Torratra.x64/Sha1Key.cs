@@ -21,7 +21,7 @@ namespace Torratra.Common {
             return BitConverter.ToString(_cryptoService.ComputeHash(data)).Replace("-", "");
         }
 
-        public static byte[] ComputeHash(string text) {
+        public static byte[] ComputeHash(this string text) {
             return _cryptoService.ComputeHash(Encoding.UTF8.GetBytes(text));
         }
 

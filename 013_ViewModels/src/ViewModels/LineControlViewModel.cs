@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Torratra.Controllers;
+using Controllers;
 using Torratra.Helpers;
 using Torratra.Processing;
 using Torratra.DataTypes;

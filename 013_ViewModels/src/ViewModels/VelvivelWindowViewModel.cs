@@ -1,4 +1,4 @@
-using Torratra.Controllers;
+using Controllers;
 using Torratra.DataTypes.si;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;

@@ -5,10 +5,10 @@ using Torratra.Compliance.ORM.VirtualObjects;
 using Torratra.Compliance.Resources;
 using Torratra.Compliance.Sql;
 using Torratra.Compliance.SQL;
-using Torratra.Compliance.SQL.VirtualObjects;
 using Torratra.DataTypes;
 using Torratra.DataTypes.Library;
 using Torratra.DataTypes.Sample;
+using Sample = Torratra.DataTypes.Sample.Sample;
 using Torratra.DataTypes.Signatures;
 using Torratra.DataTypes.VirtualObjects;
 using Torratra.DataTypes.VirtualObjects.Signatures;
@@ -163,6 +163,7 @@ namespace Controllers
             if (train != null)
             {
                 DbEvents e = new DbEvents(EventType.System, EventAction.TrainingSetArchive, _currentUser.UserName, string.Empty, string.Format(ControllerStrings.ObjectEventDetails, train.Name, train.Version, train.TrainingId));
+                _eventController.Add(e);
                 ret = _trainingQuery.ArchiveTraining(train, e.EventId, CurrentComment);
                 _dbManager.Flush();
             }

@@ -55,6 +55,7 @@ namespace Controllers
 		            _logOffTimer.ResetTime();
 	            }
 
+				_logOffTimer.Timer.Elapsed -= TimeEvent;
 				_logOffTimer.Timer.Elapsed += TimeEvent;
             }
         }
@@ -142,7 +143,8 @@ namespace Controllers
                     var json = JsonTools.Serialize(signatureConfiguration);
                     if (!string.IsNullOrEmpty(json))
                     {
-                        var config = new SystemConfiguration(Torratra.Compliance.Resources.SystemConfigurationType.SignatureConfiguration, json);
+                        var config = _systemConfigurationQuery.Get((int)Torratra.Compliance.Resources.SystemConfigurationType.SignatureConfiguration);
+                        config.ConfigurationJson = json;
                         returnValue = _systemConfigurationQuery.Edit(config);
                         if (returnValue)
                         {

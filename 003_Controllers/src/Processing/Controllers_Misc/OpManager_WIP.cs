@@ -1,4 +1,5 @@
 using Torratra.Common;
+using SlxdiEnumsAndConstants;
 using Torratra.Compliance;
 using Torratra.Compliance.ORM.VirtualObjects;
 using Torratra.DataTypes;
@@ -85,7 +86,7 @@ namespace Controllers
 
         public bool WithdrawAllSignatures(string userName, OpAdapter op, string reason, string comment)
         {
-            return ComplianceController.Singleton().OpController.WithdrawAllSignatures(Sha1Key.GuidFromString(op.Name), op.Version, userName,
+            return ComplianceController.Singleton().OpController.WithdrawAllSignatures(op.Op.Guid, op.Version, userName,
                 reason, comment);
         }
 

@@ -10,7 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Torratra.Common;
-using Torratra.Controllers;
+using Controllers;
 using Torratra.DataTypes;
 using Torratra.DataTypes.UserSettings;
 using Torratra.Helpers;

@@ -1,5 +1,5 @@
 using System.Windows;
-using ComplianceWpf.Controllers;
+using Controllers;
 using WpfComponents.BaseWpfControls;
 using WpfComponents.BaseWpfDecorators;
 using WpfComponents.UserControls.Login;

@@ -9,7 +9,7 @@ using Torratra.Helpers;
 using WpfComponents;
 using WpfComponents.BaseWpfDecorators;
 using Torratra.Compliance.Resources;
-using ComplianceWpf.Controllers;
+using Controllers;
 using WpfComponents.UserControls.Login;
 
 namespace ComplianceWpf.ViewModels

@@ -4,7 +4,7 @@ using ComplianceWpf.WpfObjects;
 using Torratra.Common;
 using Torratra.Helpers;
 using Torratra.Compliance.Resources;
-using ComplianceWpf.Controllers;
+using Controllers;
 
 namespace ComplianceWpf.ViewModels
 {

@@ -6,7 +6,7 @@ using Torratra.DataTypes.Library;
 
 using WpfComponents;
 using Torratra.ViewModels.Manager;
-using Torratra.Controllers;
+using Controllers;
 using Torratra.Helpers;
 using Torratra.DataTypes.Sample;
 using WpfComponents.BaseWpfDecorators;

@@ -19,7 +19,7 @@ using WpfComponents.SubWindows;
 using WpfComponents.UserControls;
 using WpfComponents.WpfStrings;
 using Infragistics.Windows.DataPresenter.Events;
-using Torratra.Controllers;
+using Controllers;
 using System.Windows.Threading;
 using Torratra.DataTypes.OperatingProcedures;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using Microsoft.Practices.ServiceLocation;
 using MvvmDialogs;
-using Torratra.Controllers;
+using Controllers;
 using Torratra.DataTypes;
 using Torratra.DataTypes.Library;
 using Torratra.DataTypes.OperatingProcedures;

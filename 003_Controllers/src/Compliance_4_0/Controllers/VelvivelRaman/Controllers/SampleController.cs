@@ -105,7 +105,7 @@ namespace Controllers
                 string.Format(ControllerStrings.ObjectEventDetails, sample.Name, sample.Version, sample.SampleId));
             if (_eventController.Add(dbEvents))
             {
-                RemoveSample(sample);
+                bSpectrumRemoved = RemoveSample(sample);
             }
 
             return bSpectrumRemoved;

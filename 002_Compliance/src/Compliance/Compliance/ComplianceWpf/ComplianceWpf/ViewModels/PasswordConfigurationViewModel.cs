@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using ComplianceWpf.Controllers;
+using Controllers;
 using Torratra.Compliance;
 using Torratra.Compliance.ORM.VirtualObjects;
 using Torratra.Compliance.Resources;
