@@ -85,6 +85,7 @@ namespace Controllers
             if (_eventController.Add(dbEvents))
             {
                 var dbSample = _sampleQuery.Get(sample.SampleId);
+                sample.Version = GetHighestVersion(dbSample.SampleId) + 1;
                 dbSample.Json = AsText(sample);
                 dbSample.Name = sample.Name;
                 dbSample.Version = GetHighestVersion(dbSample.SampleId) + 1;
