@@ -78,6 +78,8 @@ namespace Torratra.Tests
             Assert.Null(_fixture.Compliance.Database.OperatingProcedureQuery.GetFromGuidAndVersion(op.Guid, 1));
             Assert.Equal(new[] { 1, 2 }, Ops.GetAllArchived().Where(x => x.OperatingProcedureId == op.Guid).Select(x => x.Version).OrderBy(x => x));
             Assert.Equal("Drums only", Ops.GetAllArchived().Single(x => x.OperatingProcedureId == op.Guid && x.Version == 2).Comment);
+            Assert.All(Ops.GetAllArchived().Where(x => x.OperatingProcedureId == op.Guid),
+                a => Assert.NotNull(_fixture.Compliance.Database.EventsQuery.Get(a.EventId)));
             Assert.Contains(Events(EventAction.OperatingProcedureSave, "op Lactose"), e => e.Details.Contains("Drums only"));
             Assert.True(updates >= 2);
 

@@ -256,10 +256,13 @@ namespace Torratra.Tests
             Assert.True(Trail.ClearEvents());
 
             Assert.DoesNotContain(AllEvents(), e => before.Contains(e.EventId));
+            var added = 0;
+            Trail.EventAdded.Event += (s, e) => added++;
             Assert.True(_fixture.LogIn("smpclearer", UserPassword));
             var sample = Saved("smp after clear");
             Assert.NotEmpty(Events("smpclearer", EventAction.LoginSucceded));
             Assert.Single(Events("smpclearer", EventAction.SampleSaved), e => e.Details.Contains(sample.SampleId.ToString()));
+            Assert.Equal(AllEvents().Count, added);
         }
     }
 }

@@ -163,8 +163,7 @@ namespace Controllers
             if (train != null)
             {
                 DbEvents e = new DbEvents(EventType.System, EventAction.TrainingSetArchive, _currentUser.UserName, string.Empty, string.Format(ControllerStrings.ObjectEventDetails, train.Name, train.Version, train.TrainingId));
-                _eventController.Add(e);
-                ret = _trainingQuery.ArchiveTraining(train, e.EventId, CurrentComment);
+                ret = _trainingQuery.ArchiveTraining(train, train.EventId, CurrentComment);
                 _dbManager.Flush();
             }
             return ret;

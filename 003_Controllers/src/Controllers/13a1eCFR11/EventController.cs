@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using Torratra.Common;
 using Torratra.Compliance.ORM.VirtualObjects;
 using Torratra.Compliance.Sql;
 
@@ -22,9 +24,19 @@ namespace Controllers
         /// </summary>
         public List<DbEvents> DbEvents { get; private set; }
 
+        /// <summary>
+        /// Raised after an event is written, so that the audit trail on show is brought up to date.
+        /// </summary>
+        public ThreadedEvent<EventArgs> EventAdded { get; } = new ThreadedEvent<EventArgs>();
+
         public bool Add(DbEvents dbEvents)
         {
-            return _eventsQuery.Add(dbEvents);
+            var added = _eventsQuery.Add(dbEvents);
+            if (added)
+            {
+                EventAdded.Raise();
+            }
+            return added;
         }
 
         public bool GetAll()

@@ -137,8 +137,7 @@ namespace Controllers
             if (lib != null)
             {
                 var eventL = new DbEvents(EventType.MinDetailEvent, EventAction.LibraryArchived, _currentUser.UserName, string.Empty, string.Format(ControllerStrings.ObjectEventDetails, lib.Name, lib.Version, lib.LibraryId));
-                _eventController.Add(eventL);
-                result = _libraryQuery.ArchiveLibrary(lib, eventL.EventId, CurrentComment);
+                result = _libraryQuery.ArchiveLibrary(lib, lib.EventId, CurrentComment);
 
                 //Needs to be used. To push the queued changes in the session manager to the database
                 //Otherwise the archive library job may not make it into the DB.

@@ -228,8 +228,7 @@ namespace Controllers
                 var record = new DbEvents(EventType.Info, EventAction.ArchiveOperatingProcedure, CurrentUser.UserName, 
                         string.Empty, string.Format(ControllerStrings.ObjectEventDetails, op.Name, op.Version, op.OperatingProcedureId)); 
 
-                _eventController.Add(record);
-                worked = _opQuery.ArchiveOperatingProcedure(op, record.EventId, CurrentComment);
+                worked = _opQuery.ArchiveOperatingProcedure(op, op.EventId, CurrentComment);
                 _dbManager.Flush();
 
                 UpdateAcquireOps.Raise();
