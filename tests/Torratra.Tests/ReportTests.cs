@@ -206,7 +206,7 @@ namespace Torratra.Tests
         /// <summary>
         /// Reads the text drawn on each page of a PDF file.
         /// </summary>
-        private static string[] Text(string path)
+        internal static string[] Text(string path)
         {
             using (var document = PdfReader.Open(path, PdfDocumentOpenMode.Import))
             {
