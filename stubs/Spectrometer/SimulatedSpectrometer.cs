@@ -977,6 +977,7 @@ namespace Torratra.Instruments.Simulation
             var item = SpectrumJson(_last, matching, procedure);
             var path = Recent + _last.Time.ToString("yyyyMMdd_HHmmss_fff", Invariant) + ".json";
             PutFile(path, Encoding.UTF8.GetBytes(new JArray(item).ToString()));
+            Audit("Sample", "SampleSaved", (string)item["Name"]);
             Reply(path);
             return true;
         }
@@ -1001,6 +1002,8 @@ namespace Torratra.Instruments.Simulation
             var item = new JObject
             {
                 ["Name"] = "Sample " + acquisition.Time.ToString("yyyy-MM-dd HH:mm:ss", Invariant),
+                ["SampleId"] = Guid.NewGuid().ToString(),
+                ["Username"] = DeviceUser ?? string.Empty,
                 ["IntTime"] = acquisition.IntegrationTime,
                 ["SerialNum"] = SerialNumber,
                 ["AcquireDateTime"] = acquisition.Time,
@@ -1381,7 +1384,7 @@ namespace Torratra.Instruments.Simulation
 
         private string SyncFolder(string type)
         {
-            return type == "spectra" ? Recent : "/torratra/sync/" + type + "/";
+            return type == "spectra" ? Recent : SyncRoot + (type == "licenselibrary" ? "licensedregisters" : type) + "/";
         }
 
         private bool Sync(string type, string[] args)
@@ -1412,31 +1415,14 @@ namespace Torratra.Instruments.Simulation
                         return Announce(folder + args[2], true);
                     }
 
-                    var names = new JArray(Tree(folder).Select(f =>
-                    {
-                        JObject json = null;
-                        try
-                        {
-                            json = JObject.Parse(Encoding.UTF8.GetString(_files[f]));
-                        }
-                        catch (Exception)
-                        {
-                        }
-
-                        return new JObject
-                        {
-                            ["Name"] = Path.GetFileNameWithoutExtension(f),
-                            ["VersionAsInt"] = (int?)json?["Version"] ?? 0,
-                            ["Description"] = (string)json?["Description"] ?? string.Empty
-                        };
-                    }));
+                    var names = SyncNames(type, folder);
                     var list = new JObject { ["FileType"] = type, ["SyncNames"] = names };
                     return Announce(Encoding.UTF8.GetBytes(list.ToString(Formatting.None)), true);
                 case "del":
                     return Delete(folder + args[2]);
                 case "tar":
-                    _lastTar = Tree(folder);
-                    return StartPackets(int.Parse(args[2], Invariant), TarGz(folder, _lastTar), string.Empty);
+                    _lastTar.AddRange(Tree(folder));
+                    return StartPackets(int.Parse(args[2], Invariant), TarGz(folder, Tree(folder)), string.Empty);
                 default:
                     return false;
             }
@@ -1612,10 +1598,25 @@ namespace Torratra.Instruments.Simulation
             }
         }
 
+        /// <summary>
+        /// The system suitability test: the device's checks, passed when all hold and the x-axis is calibrated; kept for
+        /// the sync as a result and an audit event.
+        /// </summary>
         private bool SelfTest()
         {
+            DateTime expiry;
+            var tipExpiry = DateTime.TryParse(Tip?.ExpirationDate, Invariant, DateTimeStyles.AssumeUniversal, out expiry)
+                ? new DateTimeOffset(expiry).ToUnixTimeSeconds() : 0;
+            var passed = InterlockClosed && LaserLevels.All(l => l > 0) && Math.Abs(CcdTemperature + 10) < 1 && Calibrated;
             var result = new JObject
             {
+                ["SstId"] = Guid.NewGuid(),
+                ["Timestamp"] = DateTime.UtcNow,
+                ["DeviceSerialNum"] = SerialNumber,
+                ["UserName"] = DeviceUser ?? string.Empty,
+                ["Passed"] = passed,
+                ["DeviceMetaData"] = new JObject { ["SmartTipExpireDate"] = tipExpiry },
+                ["XAxis"] = new JObject { ["Passed"] = Calibrated },
                 ["SerialNumber"] = SerialNumber,
                 ["Interlock"] = InterlockClosed ? "PASS" : "FAIL",
                 ["Laser"] = LaserLevels.All(l => l > 0) ? "PASS" : "FAIL",
@@ -1624,7 +1625,10 @@ namespace Torratra.Instruments.Simulation
                 ["DetectorTemperature"] = CcdTemperature,
                 ["PcbTemperature"] = PcbTemperature
             };
-            return Announce(Encoding.UTF8.GetBytes(result.ToString()), true);
+            var json = Encoding.UTF8.GetBytes(result.ToString());
+            PutFile(SyncRoot + "sst/" + (string)result["SstId"] + ".json", json);
+            Audit("Software", passed ? "DIAGS_SSTPASSED" : "DIAGS_SSTFAILED", string.Empty);
+            return Announce(json, true);
         }
 
         #endregion Firmware and factory

@@ -619,8 +619,6 @@ namespace Controllers
                         success = true;
                     }
                 }
-
-                success = true;
             }
             catch (Exception ex)
             {
@@ -866,7 +864,7 @@ namespace Controllers
                     results.AddRange(this._operatingProceduresToSync.Where(op => operatingProceduresFromDevice.Any(x => x.Guid.Equals(op.Guid) && !x.Version.Equals(op.Version))));
 
                     var i = 0;
-                    var deltasToDelete = operatingProceduresFromDevice.Where(op => !this._operatingProceduresToSync.Any(x => x.Guid.Equals(op.Guid)) || !this._operatingProceduresToSync.Any(x => x.Version.Equals(op.Version))).ToList();
+                    var deltasToDelete = operatingProceduresFromDevice.Where(op => !this._operatingProceduresToSync.Any(x => x.Guid.Equals(op.Guid) && x.Version.Equals(op.Version))).ToList();
                     foreach (var op in deltasToDelete)
                     {
                         i++;
@@ -944,7 +942,7 @@ namespace Controllers
 
                     // Device<->Library delta query
                     var i = 0;
-                    this._librariesRemovedFromDevice = libsOnDevice.Where(lib => !this._allLibrary.Any(x => x.Id.Equals(lib.Id)) || !this._allLibrary.Any(x => x.Version.Equals(lib.Version))).ToList();
+                    this._librariesRemovedFromDevice = libsOnDevice.Where(lib => !this._allLibrary.Any(x => x.Id.Equals(lib.Id) && x.Version.Equals(lib.Version))).ToList();
                     foreach (var lib in this._librariesRemovedFromDevice)
                     {
                         i++;
@@ -1030,7 +1028,7 @@ namespace Controllers
 
                     // Device<->Model delta query
                     var i = 0;
-                    this._modelsRemovedFromDevice = modelsOnDevice.Where(ts => !this._allModels.Any(x => x.TrainingId.Equals(ts.Id)) || !this._allModels.Any(x => x.Version.Equals(ts.Version))).ToList();
+                    this._modelsRemovedFromDevice = modelsOnDevice.Where(ts => !this._allModels.Any(x => x.TrainingId.Equals(ts.Id) && x.Version.Equals(ts.Version))).ToList();
                     foreach (var ts in this._modelsRemovedFromDevice)
                     {
                         i++;
