@@ -1421,8 +1421,9 @@ namespace Torratra.Instruments.Simulation
                 case "del":
                     return Delete(folder + args[2]);
                 case "tar":
-                    _lastTar.AddRange(Tree(folder));
-                    return StartPackets(int.Parse(args[2], Invariant), TarGz(folder, Tree(folder)), string.Empty);
+                    var files = Tree(folder);
+                    _lastTar.AddRange(files);
+                    return StartPackets(int.Parse(args[2], Invariant), TarGz(folder, files), string.Empty);
                 default:
                     return false;
             }

@@ -1067,39 +1067,32 @@ namespace Torratra.Instruments.Devices
 
         public Task<ERR> StartOpAcquisition(ERR err, bool matching, Guid OpId)
         {
-            return Unsupported(err, "Mqx Cannot Run Operating Procedures");
+            return Unsupported(err, ErrorCodeEnum.INSTRUMENT, "Mqx Cannot Run Operating Procedures");
         }
 
         public Task<ERR> UploadLinuxPackage(ERR err, byte[] byteArray, string fileName)
         {
-            return Unsupported(err, "Mqx Cannot Upload Linux Packages");
+            return Unsupported(err, ErrorCodeEnum.INSTRUMENT, "Mqx Cannot Upload Linux Packages");
         }
 
         public Task<ERR> FirmwareUpdate(ERR err, string scriptFileName)
         {
-            return Unsupported(err, "Mqx Cannot Run Firmware Update Scripts");
+            return Unsupported(err, ErrorCodeEnum.INSTRUMENT, "Mqx Cannot Run Firmware Update Scripts");
         }
 
         public Task<ERR> RebootDevice(ERR err)
         {
-            return Unsupported(err, "Mqx Cannot Reboot");
+            return Unsupported(err, ErrorCodeEnum.INSTRUMENT, "Mqx Cannot Reboot");
         }
 
         public Task<ERR> UploadEncryptedLibrary(ERR err, IEnumerable<string> filePathList)
         {
-            return Unsupported(err, "Mqx Cannot Upload Encrypted Libraries");
+            return Unsupported(err, ErrorCodeEnum.INSTRUMENT, "Mqx Cannot Upload Encrypted Libraries");
         }
 
         public Task<ERR> ListWysriLibraries(ERR err)
         {
-            return Unsupported(err, "Mqx Cannot List Wysri Libraries");
-        }
-
-        private static Task<ERR> Unsupported(ERR err, string message)
-        {
-            err.SetError(ErrorCodeEnum.INSTRUMENT, message);
-            err.LogError();
-            return Task.FromResult(err);
+            return Unsupported(err, ErrorCodeEnum.INSTRUMENT, "Mqx Cannot List Wysri Libraries");
         }
 
         #region Firmware Upgrade

@@ -231,6 +231,16 @@ namespace Torratra.Instruments.Devices
             return response;
         }
 
+        /// <summary>
+        /// Refuses what this kind of device cannot do, logging the error.
+        /// </summary>
+        protected static Task<ERR> Unsupported(ERR err, ErrorCodeEnum code, string message)
+        {
+            err.SetError(code, message);
+            err.LogError();
+            return Task.FromResult(err);
+        }
+
         #region Properties
 
         /// <summary>
