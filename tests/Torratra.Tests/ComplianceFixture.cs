@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Security;
 using System.Threading;
 using Controllers;
@@ -7,6 +8,7 @@ using Torratra.Common;
 using Torratra.Compliance.Resources;
 using Torratra.Compliance.SQL;
 using Xunit;
+using Sample = Torratra.DataTypes.Sample.Sample;
 
 namespace Torratra.Tests
 {
@@ -27,17 +29,37 @@ namespace Torratra.Tests
         {
             Directory.CreateDirectory(Folder);
             GlobalParams.IsCompliance = true;
-            // Without a UI dispatcher to return to, the controllers' events run on the thread that raises them.
+            WithoutSynchronizationContext(() =>
+                Assert.True(ComplianceController.InitializeSingleton(Path.Combine(Folder, SqlStrings.DatabaseFileName), true)));
+        }
+
+        /// <summary>
+        /// Runs the action without a synchronization context: with no UI dispatcher to return to, the events of the
+        /// controllers it creates run on the thread that raises them, and an async method it starts goes on on the pool.
+        /// </summary>
+        public static void WithoutSynchronizationContext(Action action)
+        {
             var context = SynchronizationContext.Current;
             SynchronizationContext.SetSynchronizationContext(null);
             try
             {
-                Assert.True(ComplianceController.InitializeSingleton(Path.Combine(Folder, SqlStrings.DatabaseFileName), true));
+                action();
             }
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(context);
             }
+        }
+
+        /// <summary>
+        /// A spectrum of 1901 points with peaks at 600, 1000 and 1600 cm-1, as the P-value model tests make it.
+        /// </summary>
+        public static Sample NewSample(Random random, string name)
+        {
+            var scale = 1000 * (1 + 0.2 * random.NextDouble());
+            var intensities = Enumerable.Range(0, 1901).Select(i => (float)(scale * (0.2 + 0.0001 * i
+                + new[] { 600, 1000, 1600 }.Sum(c => Math.Exp(-(i - c) * (i - c) / 50.0)) + 0.002 * (random.NextDouble() - 0.5)))).ToList();
+            return new Sample { SampleId = Guid.NewGuid(), Name = name, FirstWavenumber = 400, IntensitiesCount = intensities.Count, Intensities = intensities };
         }
 
         public ComplianceController Compliance => ComplianceController.Singleton();

@@ -51,23 +51,12 @@ namespace Torratra.Tests
             return Compliance.EventController.DbEvents.Where(e => e.Action == action && e.Details.Contains(library.Name)).ToList();
         }
 
-        /// <summary>
-        /// A spectrum of 1901 points with peaks at 600, 1000 and 1600 cm-1, as the P-value model tests make it.
-        /// </summary>
-        private Sample NewSample()
-        {
-            var scale = 1000 * (1 + 0.2 * _random.NextDouble());
-            var intensities = Enumerable.Range(0, 1901).Select(i => (float)(scale * (0.2 + 0.0001 * i
-                + new[] { 600, 1000, 1600 }.Sum(c => Math.Exp(-(i - c) * (i - c) / 50.0)) + 0.002 * (_random.NextDouble() - 0.5)))).ToList();
-            return new Sample { SampleId = Guid.NewGuid(), Name = "lib sample", FirstWavenumber = 400, IntensitiesCount = intensities.Count, Intensities = intensities };
-        }
-
         private Library NewLibrary(bool training, string name, int samples)
         {
             var library = new Library { Name = name };
             for (var n = 0; n < samples; n++)
             {
-                Controller(training).AddSample(library, NewSample());
+                Controller(training).AddSample(library, NewSample(_random, "lib sample"));
             }
             Assert.True(Controller(training).Create(library, training ? EventAction.ModelSaved : EventAction.LIBRARY_CREATE));
             return library;
@@ -101,8 +90,8 @@ namespace Torratra.Tests
         {
             var controller = Compliance.LibraryController;
             var library = new Library { Name = "libSolvents" };
-            var raw = NewSample();
-            var processed = NewSample();
+            var raw = NewSample(_random, "lib sample");
+            var processed = NewSample(_random, "lib sample");
             processed.OperatingProcedure = new OperatingProcedure();
 
             Assert.Equal(1, controller.AddSample(library, raw).Processed);
@@ -116,7 +105,7 @@ namespace Torratra.Tests
             library = controller.Load(library.Id).Library;
             Assert.True(controller.RemoveSample(library, raw.SampleId));
             Assert.False(controller.RemoveSample(library, raw.SampleId));
-            var third = controller.AddSample(library, NewSample());
+            var third = controller.AddSample(library, NewSample(_random, "lib sample"));
             controller.CurrentComment = "lib new lot";
             Assert.True(controller.Update(library, EventAction.LIBRARY_UPDATE_WITHCOMMENT));
 
@@ -137,7 +126,7 @@ namespace Torratra.Tests
         {
             var controller = Compliance.TrainingSetsController;
             var trainingSet = new Library { Name = "libLactose" };
-            var samples = Enumerable.Range(0, 10).Select(_ => NewSample()).ToList();
+            var samples = Enumerable.Range(0, 10).Select(_ => NewSample(_random, "lib sample")).ToList();
             samples.ForEach(x => controller.AddSample(trainingSet, x));
             Assert.Equal(samples[0].Intensities, trainingSet.Samples[0].Intensities);
 

@@ -16,7 +16,6 @@ using Torratra.Instruments.Devices;
 using Torratra.Instruments.Simulation;
 using Xunit;
 using static Torratra.Tests.ComplianceFixture;
-using Sample = Torratra.DataTypes.Sample.Sample;
 
 namespace Torratra.Tests
 {
@@ -53,10 +52,9 @@ namespace Torratra.Tests
             _linux = new Linux(new UserSettings(), _port) { IsNorthFork = true };
             _linux.MqxFoxCreekFirmwareVersion = new Version(_linux.MqxVersion.Response);
             // without a UI dispatcher the sync's events come on the sync's thread
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            _sync = new DeviceSyncController(Compliance) { NorthFork = _linux.NorthFork };
-            SynchronizationContext.SetSynchronizationContext(context);
+            DeviceSyncController sync = null;
+            WithoutSynchronizationContext(() => sync = new DeviceSyncController(Compliance) { NorthFork = _linux.NorthFork });
+            _sync = sync;
             _sync.SyncItemCountChanged.Event += (s, e) => _counts.Add(e.Data);
             _sync.SyncItemChanged.Event += (s, e) => _items.Add(e.Data);
         }
@@ -74,10 +72,7 @@ namespace Torratra.Tests
         {
             var done = new ManualResetEventSlim();
             _sync.SyncComplete.Event += (s, e) => done.Set();
-            var context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            _sync.MainSync(isClass3, _device.SerialNumber);
-            SynchronizationContext.SetSynchronizationContext(context);
+            WithoutSynchronizationContext(() => _sync.MainSync(isClass3, _device.SerialNumber));
             Assert.True(done.Wait(TimeSpan.FromMinutes(2)));
             return _sync.LastSyncSucceed;
         }
@@ -87,9 +82,7 @@ namespace Torratra.Tests
             var library = new Library { Name = name };
             for (var n = 0; n < 10; n++)
             {
-                var intensities = Enumerable.Range(0, 1901).Select(i => (float)(1000 * (0.2 + 0.0001 * i
-                    + Math.Exp(-(i - 1000) * (i - 1000) / 50.0) + 0.002 * _random.NextDouble()))).ToList();
-                var sample = new Sample { SampleId = Guid.NewGuid(), Name = name, FirstWavenumber = 400, IntensitiesCount = intensities.Count, Intensities = intensities };
+                var sample = NewSample(_random, name);
                 if (training)
                 {
                     Compliance.TrainingSetsController.AddSample(library, sample);
