@@ -19,6 +19,8 @@ namespace MahApps.Metro.Controls.Dialogs
     public class MetroDialogSettings
     {
         public bool AnimateShow { get; set; }
+
+        public string AffirmativeButtonText { get; set; }
     }
 
     public static class DialogManager
