@@ -593,7 +593,7 @@ namespace Torratra.ViewModels.LibraryViewModels
             if (selectedLib != null)
             {
                 var recordHandler = new RecordHandler();
-                var json = $"{selectedLib.Name}_{WpfStrings.OPStrings.Version}-{selectedLib.Version}_{WpfStrings.LibraryStrings.Library}_{DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss")}";
+                var json = $"{selectedLib.Name}_{OPStrings.Version}-{selectedLib.Version}_{LibraryStrings.Library}_{DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss")}";
                 if (!recordHandler.SaveReportDialog(new ERR(false), json).IsAnError)
                 {
                     var ops = ComplianceController.Singleton().OpController.GetAll().Select(x => x.Op).ToList();

@@ -17,7 +17,6 @@ using Torratra.Helpers;
 using Torratra.Instruments.Devices;
 using Torratra.Records;
 using Torratra.ViewModels.MainArea;
-using Torratra.ViewModels.ViewModelStrings;
 using WpfComponents.ApplicationWindows;
 using WpfComponents.BaseWpfDecorators;
 using WpfComponents.Menus;
