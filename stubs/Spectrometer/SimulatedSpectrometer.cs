@@ -49,6 +49,7 @@ namespace Torratra.Instruments.Simulation
         private const string Recent = UserSpectra + ".recent/";
         private const string Depot = "/torratra/depot/";
         private const string Fat32 = "/media/mmcblk0p1/";
+        private const string DeviceLog = "/torratra/logs/NorthFork.log";
 
         private static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
         private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
@@ -72,6 +73,7 @@ namespace Torratra.Instruments.Simulation
         private List<string> _lastTar = new List<string>();
         private double[] _yCalRatios = { 1, 1, 1, 1, 1 };
         private double[] _yCalGolden = { 1, 1, 1, 1, 1 };
+        private double _chiSquare = 0.0123;
 
         /// <summary>
         /// A new device of that kind, plugged into the port of that name.
@@ -142,6 +144,9 @@ namespace Torratra.Instruments.Simulation
         public int[] LaserLevels { get; private set; }
 
         public int LaserClass { get; set; } = 3;
+
+        /// <summary>The temperature the laser diode is held at (C).</summary>
+        public double LaserSetPoint { get; private set; } = 25.0;
 
         public bool InterlockClosed { get; set; }
 
@@ -528,7 +533,8 @@ namespace Torratra.Instruments.Simulation
                 case "itemp":
                     return Answer(string.Format(Invariant, "ITEMP: {0:0.0} C", CcdTemperature));
                 case "ldtemp":
-                    return Answer(string.Format(Invariant, "LD TEMP: {0:0.0} C  SET = {1:0.0} C", LaserTemperature, 25.0));
+                    LaserSetPoint = args.Length > 0 ? Number(args[0]) : LaserSetPoint;
+                    return Answer(string.Format(Invariant, "LD TEMP: {0:0.0} C  SET = {1:0.0} C", LaserTemperature, LaserSetPoint));
                 case "cooling":
                     return Answer("TEC: ON  CCD: " + CcdTemperature.ToString("0.0", Invariant) + " C");
                 case "fan":
@@ -643,7 +649,7 @@ namespace Torratra.Instruments.Simulation
 
         private double LaserTemperature
         {
-            get { return EffectiveLevel > 0 ? 25.3 : 25.0; }
+            get { return LaserSetPoint + (EffectiveLevel > 0 ? 0.3 : 0); }
         }
 
         private double CcdTemperature
@@ -689,7 +695,8 @@ namespace Torratra.Instruments.Simulation
         {
             var values = new Dictionary<string, string>
             {
-                ["processor"] = Kind == SpectrometerKind.Handheld ? "1" : IsLinux ? "2" : "0",
+                // as the program numbers them (FirmwareUpdateManager): 1 Linux, 2 MQX benchtop, 4 MQX handheld
+                ["processor"] = IsLinux ? "1" : Kind == SpectrometerKind.FoxCreek ? "2" : Kind == SpectrometerKind.Handheld ? "4" : "0",
                 ["raster"] = Kind == SpectrometerKind.Handheld ? "0" : "1",
                 ["wavelength"] = Wavelength.ToString(Invariant),
                 ["range"] = CalibratedFirstWavenumber.ToString("D4", Invariant) + CalibratedCount.ToString("D4", Invariant),
@@ -856,7 +863,9 @@ namespace Torratra.Instruments.Simulation
                 case "date":
                     return Answer(LastCalibration.ToString("yyyy-MM-dd HH:mm:ss", Invariant));
                 case "validate":
-                    return Answer("CHI-SQUARE: 0.0123");
+                    return Answer(string.Format(Invariant, "CHI-SQUARE: {0:0.0000}", _chiSquare));
+                case "start":
+                    return CalibrateXAxis(args);
                 case "timer":
                     CalTimerHours = int.Parse(args[1], Invariant);
                     return Answer(string.Empty);
@@ -1322,7 +1331,8 @@ namespace Torratra.Instruments.Simulation
         /// </summary>
         private bool Announce(string path, bool sha1)
         {
-            var data = FileOrNull(path);
+            // the device's log: the commands it received
+            var data = path == DeviceLog ? Encoding.UTF8.GetBytes(string.Join("\n", _commands)) : FileOrNull(path);
             if (data == null)
             {
                 return Answer(Nak + "No such file: " + path);
