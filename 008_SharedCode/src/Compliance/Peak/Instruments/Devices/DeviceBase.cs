@@ -101,7 +101,7 @@ namespace Torratra.Instruments.Devices
         /// </summary>
         /// <param name="err">Adhearing to GBE pattern.</param>
         /// <param name="commandToSend">Device command to send.</param>
-        protected async Task<Tuple<ERR, String>> BaseSendCommandGetStdTerminatedResponse(ERR err, String commandToSend, Int32 timeExtensionMs = 0)
+        protected internal async Task<Tuple<ERR, String>> BaseSendCommandGetStdTerminatedResponse(ERR err, String commandToSend, Int32 timeExtensionMs = 0)
         {
             String response = String.Empty;
             try
