@@ -1,4 +1,4 @@
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using MvvmDialogs;
 using Controllers;
 using Torratra.DataTypes;
