@@ -26,7 +26,6 @@ using Torratra.ViewModels.Manager;
 using WpfComponents.BaseWpfDecorators;
 using WpfComponents.UserControls.Libraries;
 using WpfComponents.UserControls.Login;
-using WpfComponents.UserControls.Messages;
 using WpfComponents.WpfStrings;
 using WpfComponents;
 

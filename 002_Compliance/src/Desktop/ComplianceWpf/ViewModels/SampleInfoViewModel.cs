@@ -5,15 +5,12 @@ using System.Windows;
 using System.Windows.Controls;
 using WpfComponents.BaseWpfDecorators;
 using WpfComponents.UserControls.Info;
-using WpfComponents.Services;
-using WpfComponents.UserControls.Results.Item;
 using Torratra.Common;
 using Torratra.DataTypes.Sample;
 using ComplianceWpf.WpfObjects;
 using Torratra.Compliance;
 using Controllers;
 using Torratra.Helpers;
-using WpfComponents.UserControls.Results;
 
 namespace ComplianceWpf.ViewModels
 {

@@ -33,7 +33,6 @@ namespace Torratra.ViewModels.LibraryViewModels
     using WpfComponents.UserControls.Libraries;
     using WpfComponents.WpfStrings;
 
-    using DialogResult = WpfComponents.DialogResult;
 
     public class TrainingSetManagerVm : ViewModelBase
     {

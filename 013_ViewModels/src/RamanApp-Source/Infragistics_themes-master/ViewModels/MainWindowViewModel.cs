@@ -8,11 +8,8 @@ using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using WpfComponents.BaseWpfDecorators;
-using WpfComponents.ControlDecorators.ButtonDecorators;
-using WpfComponents.ControlDecorators.LabelDecorators;
 using WpfComponents.UserControls;
 using WpfComponents.UserControls.Libraries;
-using WpfComponents.UserControls.MessageBoxes;
 
 namespace Torratra.ViewModels
 {
