@@ -33,6 +33,7 @@ using Torratra.DataTypes.VirtualObjects.Signatures;
 using Torratra.Helpers.Validators;
 using Torratra.Records;
 using Control = System.Windows.Controls.Control;
+using WpfComponents.WpfStrings.ColumnHeaderStrings;
 using ComplianceWpf.WpfObjects;
 
 namespace Torratra.ViewModels
