@@ -14,7 +14,7 @@ namespace ComplianceWpf.ViewModels
             Enabled = true;
             UserName = String.Empty;
             FullName = String.Empty;
-            Group = UserGroups.User;
+            Group = UserGroups.RoutineUser;
         }
 
         private bool _enabled;

@@ -209,7 +209,7 @@ namespace ComplianceWpf.ViewModels
                 SampleAdapter.Sample.SampleMetaData.Container = SampleContainerBox.Text;
 
                 SampleAdapter.Sample.ComplianceMetaData.LastModified = new GlobalDateTime(true).UnixTime;
-                SampleAdapter.Sample.ComplianceMetaData.Author = new User
+                SampleAdapter.Sample.ComplianceMetaData.Author = new Torratra.DataTypes.User
                 {
                     UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
                     UserName = ComplianceController.Singleton().CurrentUser.UserName,

@@ -569,7 +569,7 @@ namespace ComplianceWpf.ViewModels
             };
 
             // default to guest for group
-            this.SelectedGroupIndex = (int)UserGroups.Guest;
+            this.SelectedGroupIndex = (int)UserGroups.RoutineUser;
 
             // enable user editing
             this.EnableUserSelection = true;
@@ -603,7 +603,7 @@ namespace ComplianceWpf.ViewModels
             this.UserNameTextBox.EnableClearTextButton = true;
             this.UserNameTextBox.ClearError();
             this.GroupLabel.Enabled = true;
-            this.SelectedGroupIndex = (int)UserGroups.Guest; // this is set to the default value of guest because group combo box has to be enabled.
+            this.SelectedGroupIndex = (int)UserGroups.RoutineUser; // this is set to the default value of guest because group combo box has to be enabled.
             this.UserInfoLabelTextDecorator.Text = ComplianceWpfStrings.CreateUserInfo;
             this.UserInformationVisibility = Visibility.Visible;
             this.EnableUserSelection = false;
@@ -637,7 +637,7 @@ namespace ComplianceWpf.ViewModels
 
             this.SelectedGroupIndex = (int)this.SelectedUser.Group;
 
-            if (this.SelectedGroupIndex == (int)UserGroups.Admin)
+            if (this.SelectedGroupIndex == (int)UserGroups.Administrator)
             {
                 if (this._complianceController.CurrentUser.UserName != this.UserNameTextBox.Text)
                 {

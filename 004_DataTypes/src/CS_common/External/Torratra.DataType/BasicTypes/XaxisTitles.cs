@@ -5,6 +5,6 @@ namespace Torratra.DataTypes
     public enum XaxisTitles
     {
         Pixels = 0,
-        Wavenumbers = 1
+        Wavenumber = 1
     }
 }
