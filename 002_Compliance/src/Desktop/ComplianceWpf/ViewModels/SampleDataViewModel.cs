@@ -179,7 +179,7 @@ namespace ComplianceWpf.ViewModels
             var handler = new RecordHandler();
             var sampleName = $"{SampleAdapter.Sample.Name}_{ComplianceWpf.Resources.SampleInfoStrings.Version}-{SampleAdapter.Sample.Version}_{ComplianceWpf.Resources.SampleInfoStrings.Sample}_{DateTime.UtcNow.ToString("yy_MM_dd_HH_mm_ss")}";
             var err = new ERR(false);
-            handler.SaveReportDialog(err, sampleName);
+            if (handler.SaveReportDialog(err, sampleName).IsAnError) return;
 
             if (GlobalParams.IsVelvivel)
             {

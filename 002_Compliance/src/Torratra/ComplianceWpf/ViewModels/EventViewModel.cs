@@ -191,7 +191,7 @@ namespace ComplianceWpf.ViewModels
 
         private void ArchiveEvents(object param)
         {
-            var clearEvents = true;
+            var clearEvents = false;
             if (Events.Count == _allEvents.Count)
             {
                 clearEvents = _messageWindow.CymenexMessageYesNo(ReportStrings.ClearEvents, ReportStrings.ClearEventsQuestion);
@@ -202,7 +202,7 @@ namespace ComplianceWpf.ViewModels
             if (!recordHandler.SaveReportDialog(new ERR(false), fileName).IsAnError)
             {
                 ReportController.Singleton().AuditTrailReport(RecordHandler.LastSaveFilePath, Events);
-                if (!clearEvents)
+                if (clearEvents)
                 {
                     _eventController.ClearEvents();
                     GetEvents();
