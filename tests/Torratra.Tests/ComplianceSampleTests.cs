@@ -116,6 +116,28 @@ namespace Torratra.Tests
         }
 
         [Fact]
+        public void ArchivedSamplesRevertAsTheNextVersionWithTheCommentUnlessSigned()
+        {
+            _fixture.CreateUser("smpreverter", UserGroups.RoutineUser);
+            var sample = Saved("smp revert");
+            sample.Name = "smp revert renamed";
+            Assert.True(Samples.EditSample(sample));
+
+            // as the archive viewer does: the archived record's JSON, the comment, then the revert
+            var first = Samples.GetAllArchived().Single(x => x.SampleId == sample.SampleId && x.Version == 1);
+            Assert.Equal("smp revert", JsonTools.Deserialize<Sample>(first.Json).Name);
+            Samples.SaveComment = "smp back to first";
+            Assert.True(Samples.Revert(first));
+            Assert.Equal((3, "smp revert"), (Samples.LoadDbSample(sample.SampleId).Version, Samples.Load(sample.SampleId).Name));
+            Assert.Equal("smp back to first", Samples.GetAllArchivedById(sample.SampleId).Single(x => x.Version == 3).Comment);
+            Assert.Single(Events("smpreverter", EventAction.SampleGetOldVersion), e => e.Details.Contains("smp back to first"));
+
+            Samples.ApplySignature("smpreverter", "Reviewed", "smp checked", Samples.Load(sample.SampleId), Secure(UserPassword), 1, null);
+            Assert.False(Samples.Revert(first));
+            Assert.Equal(3, Samples.LoadDbSample(sample.SampleId).Version);
+        }
+
+        [Fact]
         public void SamplesAreSignedOneAndManyAtBothLevelsReportedAndWithdrawn()
         {
             _fixture.CreateUser("smpadmin", UserGroups.Administrator);

@@ -131,7 +131,7 @@ namespace Torratra.Tests
             Assert.NotEqual(string.Empty, Change("Ab#1"));
             Assert.NotEqual(string.Empty, Change("Abcdefgh12"));
             Assert.NotEqual(string.Empty, Change("Abcdefg#12", confirm: "Abcdefg#13"));
-            Assert.NotEqual(string.Empty, Change("Abcdefg#12", old: "wrong"));
+            Assert.Equal(ComplianceWpfStrings.InvalidCredentials, Change("Abcdefg#12", old: "wrong")); // the change-password view model tells this one apart
             Assert.NotEqual(string.Empty, Change(UserPassword));
             for (var n = 1; n <= 4; n++)
             {
