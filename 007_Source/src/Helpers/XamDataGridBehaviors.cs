@@ -26,7 +26,7 @@ namespace Torratra.Helpers
         private void Grid_RightClick(object sender, MouseButtonEventArgs e)
         {
             DataRecord record = ((FrameworkElement)e.OriginalSource).DataContext as DataRecord;
-            RightClickCmd?.Execute(record);
+            RightClickCmd?.Execute(record?.DataItem);
         }
     }
 }

@@ -170,7 +170,7 @@ namespace Torratra.ViewModels
             try
             {
                 var viewSpectrumItems = param.CellConvertor<SpectrumItem>();
-                var selectedSpectrumItems = viewSpectrumItems as SpectrumItem[] ?? viewSpectrumItems.ToArray();
+                var selectedSpectrumItems = viewSpectrumItems.ToArray();
                 if (selectedSpectrumItems.Any())
                 {
                     LibraryDataChart.ClearAllSeries();
