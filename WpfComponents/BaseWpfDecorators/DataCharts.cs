@@ -127,10 +127,10 @@ namespace WpfComponents.BaseWpfDecorators
         public void AddSeries(SpectrumItem parent, List<CorrelationItem> correlations)
         {
             ClearAllSeries();
-            AddSeries(parent, XaxisTitles.Wavenumbers);
+            AddSeries(parent, XaxisTitles.Wavenumber);
             foreach (var correlation in correlations)
             {
-                Add(correlation.Name, Shown(correlation.DisplayIntensities, correlation.Intensities), correlation.FirstWavenumber, XaxisTitles.Wavenumbers);
+                Add(correlation.Name, Shown(correlation.DisplayIntensities, correlation.Intensities), correlation.FirstWavenumber, XaxisTitles.Wavenumber);
             }
         }
 
@@ -138,7 +138,7 @@ namespace WpfComponents.BaseWpfDecorators
         {
             foreach (var sample in samples)
             {
-                Add(sample.Sample.Name, sample.Sample.Intensities, sample.Sample.FirstWavenumber, XaxisTitles.Wavenumbers);
+                Add(sample.Sample.Name, sample.Sample.Intensities, sample.Sample.FirstWavenumber, XaxisTitles.Wavenumber);
             }
         }
 
@@ -146,7 +146,7 @@ namespace WpfComponents.BaseWpfDecorators
         {
             foreach (var sample in samples)
             {
-                Add(sample.Name, sample.Intensities, sample.FirstWavenumber, XaxisTitles.Wavenumbers);
+                Add(sample.Name, sample.Intensities, sample.FirstWavenumber, XaxisTitles.Wavenumber);
             }
         }
 
@@ -154,7 +154,7 @@ namespace WpfComponents.BaseWpfDecorators
         {
             foreach (var result in results)
             {
-                Add(result.Name, result.Intensities, result.FirstWavenumber, XaxisTitles.Wavenumbers);
+                Add(result.Name, result.Intensities, result.FirstWavenumber, XaxisTitles.Wavenumber);
             }
         }
 
@@ -167,7 +167,7 @@ namespace WpfComponents.BaseWpfDecorators
             ClearAllSeries();
             foreach (var item in OverlayCheckbox.CheckBoxDecorator.IsChecked ? items : items.Skip(items.Count - 1))
             {
-                AddSeries(item, XaxisTitles.Wavenumbers);
+                AddSeries(item, XaxisTitles.Wavenumber);
             }
         }
 

@@ -133,7 +133,7 @@ namespace ComplianceWpf.ViewModels
 
 		private void SelectedSamplesChanged(object param)
 		{
-			_selectedResults.Clear();
+			_selectedResults = new List<SampleResult>();
 			_selectedResults.AddRange(Torratra.Helpers.ConvertViewItems.CellConvertor<SampleResult>(param));
 			UpdateChart();
 		}
