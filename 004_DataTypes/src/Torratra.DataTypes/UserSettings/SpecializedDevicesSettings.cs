@@ -1,3 +1,5 @@
+using Torratra.Common;
+
 namespace Torratra.DataTypes.UserSettings
 {
     /// <summary>
@@ -17,5 +19,14 @@ namespace Torratra.DataTypes.UserSettings
         public ProfilerSettings ProfilerSettings { get; set; }
 
         public DualStepperSettings DualStepperSettings { get; set; }
+
+        /// <summary>
+        /// Write the settings to SpecializedDevices.json, where the program reads them at start.
+        /// </summary>
+        /// <returns>false when the file could not be written</returns>
+        public bool Save()
+        {
+            return JsonTools.SerializeFile(this, DataLocations.Load().SpecializedDevicesSettings);
+        }
     }
 }
