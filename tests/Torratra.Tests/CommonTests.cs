@@ -5,6 +5,7 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Torratra.Common;
+using ICSharpCode.SharpZipLib.Zip;
 using Torratra.DataTypes;
 using Xunit;
 
@@ -80,6 +81,43 @@ namespace Torratra.Tests
                     Assert.Equal(new[] { 785, 1064 }, loaded.Values);
                 }
                 Assert.Null(JsonTools.DeserializeFile<Settings>(Path.Combine(folder, "missing.json")));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void ZippingToolsZipsTheSupportFolderAndLocksTheManufacturersCopy()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var errors = Path.Combine(folder, "errors");
+            Directory.CreateDirectory(Path.Combine(errors, "DatabaseSST"));
+            File.WriteAllText(Path.Combine(errors, "LogError.txt"), "log line");
+            File.WriteAllText(Path.Combine(errors, "DatabaseSST", "20_01_01"), "{}");
+            try
+            {
+                var plain = Path.Combine(folder, "SupportFile.zip");
+                var locked = Path.Combine(folder, "DeviceSupport.zip");
+                Assert.True(ZippingTools.FastZipDirectory(errors, plain, true, false));
+                Assert.True(ZippingTools.FastZipVelvivelDirectory(errors, locked, true));
+                Assert.False(ZippingTools.FastZipDirectory(Path.Combine(folder, "missing"), Path.Combine(folder, "none.zip"), true));
+
+                using (var zip = new ZipFile(plain))
+                {
+                    Assert.Equal(new[] { "DatabaseSST/20_01_01", "LogError.txt" }, zip.Cast<ZipEntry>().Select(x => x.Name).OrderBy(x => x));
+                    Assert.Equal("log line", new StreamReader(zip.GetInputStream(zip.GetEntry("LogError.txt"))).ReadToEnd());
+                }
+
+                using (var zip = new ZipFile(locked))
+                {
+                    var entry = zip.GetEntry("LogError.txt");
+                    Assert.True(entry.IsCrypted);
+                    Assert.ThrowsAny<Exception>(() => new StreamReader(zip.GetInputStream(entry)).ReadToEnd());
+                    zip.Password = SecurityStrings.CommonZipPassword;
+                    Assert.Equal("log line", new StreamReader(zip.GetInputStream(entry)).ReadToEnd());
+                }
             }
             finally
             {

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Torratra.Common;
 using Torratra.Compliance;
 using Torratra.DataTypes;
 using Torratra.DataTypes.Library;
 using Torratra.DataTypes.OperatingProcedures;
+using Torratra.DataTypes.UserSettings;
 using Xunit;
 
 namespace Torratra.Tests
@@ -107,6 +109,39 @@ namespace Torratra.Tests
             Assert.Equal(SpectrometerType.NorthForkOriginal, "NorthFork Original".GetSpectrometerType());
             Assert.Equal(SpectrometerType.Benchtop, EnumHelper.FromString("Sierra 2"));
             Assert.Equal(AttachmentTipTypes.VialHolder, AttachmentTipTypes.Undefined.AsType(100));
+        }
+
+        [Fact]
+        public void SpecializedDevicesSettingsSavedAreWhatTheNextStartReads()
+        {
+            var settings = new SpecializedDevicesSettings();
+            settings.DrsSettings.IsOn = true;
+            settings.DrsSettings.NumberSamples = 7;
+            var experiment = new ProfilerExperiment { Name = "Tablet", Averages = 3 };
+            experiment.Positions.Add(new ProfilerExperimentPosition { PositionNumber = 1, Gimbal = 250, IntegrationTime = 0.5 });
+            settings.ProfilerSettings.Experiments.Add(experiment);
+            settings.ProfilerSettings.CurrentExperiment.Copy(experiment);
+            settings.DualStepperSettings.DualStepperOn = true;
+            settings.DualStepperSettings.StepperTwoEndPosition = 900;
+            var path = DataLocations.Load().SpecializedDevicesSettings;
+            try
+            {
+                Assert.True(settings.Save());
+
+                // as CommandControllerFactory reads them at start
+                var read = JsonTools.DeserializeFile<SpecializedDevicesSettings>(path);
+                Assert.True(read.DrsSettings.IsOn);
+                Assert.Equal(7, read.DrsSettings.NumberSamples);
+                Assert.Equal("Tablet", read.ProfilerSettings.Experiments.Single().Name);
+                Assert.Equal(250, read.ProfilerSettings.CurrentExperiment.Positions.Single().Gimbal);
+                Assert.Equal(3, read.ProfilerSettings.CurrentExperiment.Averages);
+                Assert.True(read.DualStepperSettings.DualStepperEnabled);
+                Assert.Equal(900, read.DualStepperSettings.StepperTwoEndPosition);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
         }
     }
 }

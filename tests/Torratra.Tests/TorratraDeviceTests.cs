@@ -48,6 +48,8 @@ namespace Torratra.Tests
             Assert.Equal("NorthFork", spectrometer.Model);
             Assert.Equal(SpectrometerType.NorthFork, spectrometer.SpectrometerType);
             Assert.Equal("NF21-0042", spectrometer.SerialNumber);
+            // class 3 (3B) lets the sync put the procedures of point-and-shoot tips on the device
+            Assert.Equal(3, spectrometer.LaserClass);
             Assert.Equal(new[] { "5.1.2", "0.78", "4.14.98", "1.4.0" },
                 new[] { spectrometer.MqxVersion, spectrometer.VcommVersion, spectrometer.KernelVersion, spectrometer.WagonHoundVersion }.Select(v => v.ToString()));
             Assert.Equal(new Version(5, 1, 2), linux.MqxFoxCreekFirmwareVersion);

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
@@ -175,7 +173,10 @@ namespace Torratra.ViewModels
         /// Gets whether the spectrometer's laser is of class 3B (it reports class 3), which may run the operating
         /// procedures of the point-and-shoot tips.
         /// </summary>
-        public bool LaserClass3B { get; private set; }
+        public bool LaserClass3B
+        {
+            get { return Spectrometer.LaserClass == 3; }
+        }
 
         public SpectrometerType SpectrometerType { get; private set; }
 
@@ -216,7 +217,10 @@ namespace Torratra.ViewModels
             var err = await Spectrometer.Connect(new ERR(false), comPort);
             if (!err.IsAnError)
             {
-                await Task.Run(() => ReadDeviceDetails());
+                // only a Linux device reads its smart tip
+                SmartTip = Spectrometer._iAcquisition is Linux
+                    ? await Task.Run(() => SpectrometerController.Current.GetSmartTip())
+                    : new SmartTip();
             }
             else
             {
@@ -245,7 +249,6 @@ namespace Torratra.ViewModels
 
             Spectrometer = new TorratraDevice(_userSettings, _specializedDevicesSettings);
             SmartTip = new SmartTip();
-            LaserClass3B = false;
             LaserArmed = false;
             ShowIdentity();
             DeviceConnectionEvent.RaiseInvoked();
@@ -263,16 +266,6 @@ namespace Torratra.ViewModels
             }
 
             Application.Current.Shutdown();
-        }
-
-        /// <summary>
-        /// The laser class (laserpwr: "CLASS: n") and the smart tip, which only a Linux device reads.
-        /// </summary>
-        private void ReadDeviceDetails()
-        {
-            var laser = Spectrometer.BaseSendCommandGetStdTerminatedResponse(new ERR(false), "laserpwr").Result;
-            LaserClass3B = Regex.Match(laser.Item2 ?? string.Empty, @"CLASS:\s*(\d+)").Groups[1].Value == "3";
-            SmartTip = Spectrometer._iAcquisition is Linux ? SpectrometerController.Current.GetSmartTip() : new SmartTip();
         }
 
         private void ShowIdentity()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Torratra.Common;
@@ -76,6 +77,11 @@ namespace Torratra.Instruments.Devices
         public string SerialNumber { get; private set; }
 
         public SpectrometerType SpectrometerType { get; private set; }
+
+        /// <summary>
+        /// Gets the class of the device's laser, as it reports it (laserpwr: "CLASS: 3"); 0 when it does not.
+        /// </summary>
+        public int LaserClass { get; private set; }
 
         public Version MqxVersion { get; private set; }
 
@@ -189,6 +195,8 @@ namespace Torratra.Instruments.Devices
             Model = _device.ModelName.Response;
             SerialNumber = _device.DeviceSerialNumber.Response;
             SpectrometerType = Model.GetSpectrometerType();
+            int.TryParse(Regex.Match(_device.DeviceLaserPower.Response ?? string.Empty, @"CLASS:\s*(\d+)").Groups[1].Value, out var laserClass);
+            LaserClass = laserClass;
             MqxVersion = ToVersion(_device.MqxVersion);
             _ios.MqxFoxCreekFirmwareVersion = MqxVersion;
             _iAcquisition.SerialNumber = SerialNumber;
