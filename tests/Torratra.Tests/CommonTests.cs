@@ -103,6 +103,7 @@ namespace Torratra.Tests
                 Assert.True(ZippingTools.FastZipDirectory(errors, plain, true, false));
                 Assert.True(ZippingTools.FastZipVelvivelDirectory(errors, locked, true));
                 Assert.False(ZippingTools.FastZipDirectory(Path.Combine(folder, "missing"), Path.Combine(folder, "none.zip"), true));
+                Assert.False(File.Exists(Path.Combine(folder, "none.zip")));
 
                 using (var zip = new ZipFile(plain))
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using ICSharpCode.SharpZipLib.Zip;
 
 namespace Torratra.Common {
@@ -11,7 +12,7 @@ namespace Torratra.Common {
         /// <summary>
         ///     Zips the files of a directory as they are.
         /// </summary>
-        /// <returns>false when the archive could not be written (the error is logged)</returns>
+        /// <returns>false when the archive could not be written (the error is logged, no part of it is left)</returns>
         public static bool FastZipDirectory(string sourceDirectory, string zipFileName, bool recurse, bool createEmptyDirectories = false) {
             return Zip(sourceDirectory, zipFileName, recurse, createEmptyDirectories, null);
         }
@@ -20,7 +21,7 @@ namespace Torratra.Common {
         ///     Zips the files of a directory encrypted with the manufacturer's password
         ///     (<see cref="SecurityStrings.CommonZipPassword" />), so that only its support opens them.
         /// </summary>
-        /// <returns>false when the archive could not be written (the error is logged)</returns>
+        /// <returns>false when the archive could not be written (the error is logged, no part of it is left)</returns>
         public static bool FastZipVelvivelDirectory(string sourceDirectory, string zipFileName, bool recurse, bool createEmptyDirectories = false) {
             return Zip(sourceDirectory, zipFileName, recurse, createEmptyDirectories, SecurityStrings.CommonZipPassword);
         }
@@ -32,6 +33,10 @@ namespace Torratra.Common {
                 return true;
             } catch (Exception ex) {
                 SystemLogger.Exception(Logger, SystemLogger.MemberLocation(), ex);
+                if (File.Exists(zipFileName)) {
+                    File.Delete(zipFileName);
+                }
+
                 return false;
             }
         }
