@@ -7,6 +7,7 @@ using System.Linq;
 using System.Windows;
 using WpfComponents.BaseWpfDecorators;
 using Torratra.DataTypes;
+using UserSettings = Torratra.DataTypes.UserSettings;
 
 namespace Torratra.ViewModels
 {

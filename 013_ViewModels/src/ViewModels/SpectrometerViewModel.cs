@@ -407,7 +407,7 @@ namespace Torratra.ViewModels
 
                 MaxAmplitude = spectrum.Intensities.Max();
                 AcquisitionDataChart?.ClearAllSeries();
-                AcquisitionDataChart?.AddSeries(spectrum, XaxisTitles.Wavenumbers);
+                AcquisitionDataChart?.AddSeries(spectrum, XaxisTitles.Wavenumber);
                 _localLibraryVm.CurrentSpectrumItems = new List<SpectrumItem> { spectrum };
                 if (_localLibraryVm.CanCorrelateCurrentItemsAgainstSelectedLibrary(null))
                 {

@@ -223,7 +223,7 @@ namespace Torratra.ViewModels
                         libBaselined.Intensities = SpectralMath.Baseline(libBaselined, libBaselined.IntensitiesCount);
                     }
 
-                    SpectralConvert.PearsonCorrelation(libBaselined, currentBaselinedClone, out matScore);
+                    matScore = ProfilerAlgorithms.PearsonCorrelation(currentBaselinedClone, libBaselined);
 
                     library.MatchScore = (float)Math.Round(matScore, 2);
                 }

@@ -1,5 +1,4 @@
 using Controllers;
-using Torratra.DataTypes.si;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;

@@ -7,9 +7,9 @@ using Torratra.Common;
 using WpfComponents.BaseWpfDecorators;
 using ComplianceWpf.ViewModels;
 using Torratra.DataTypes;
-using Torratra.DataTypes.Connections;
 using Torratra.Helpers;
 using Torratra.Records;
+using Sample = Torratra.DataTypes.Sample;
 
 namespace Torratra.ViewModels
 {

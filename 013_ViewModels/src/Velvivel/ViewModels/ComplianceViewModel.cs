@@ -110,14 +110,14 @@ namespace Torratra.ViewModels
                 UserActive = true;
                 CurrentUserName = _complianceController.CurrentUser.FullName;
                 if (Controllers.ComplianceController.Singleton().CurrentUser.GroupId !=
-                    (int) Controllers.ComplianceController.UserGroups.Researcher)
+                    (int) Torratra.Compliance.Resources.UserGroups.RoutineUser)
                 {
                     LibraryManagerVm.InitiateData();
                     TrainingSetManagerVm.InitiateData();
                 }
 
                 EventViewerVm.IsAdmin = Controllers.ComplianceController.Singleton()?.CurrentUser?.GroupId ==
-                                        (int) Controllers.ComplianceController.UserGroups.Admin;
+                                        (int) Torratra.Compliance.Resources.UserGroups.Administrator;
             }
         }
 

@@ -517,7 +517,7 @@ namespace Torratra.ViewModels.LibraryViewModels
                 _currentLibrary.Library.TrainingSetSampleName = TrainingSampleNameBox.Text;
                 _currentLibrary.Library.ComplianceMetaData.LastModified = new GlobalDateTime(true).UnixTime;
                 _currentLibrary.Library.ComplianceMetaData.Author =
-                    new User()
+                    new Torratra.DataTypes.User()
                     {
                         UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
                         UserName = ComplianceController.Singleton().CurrentUser.UserName,

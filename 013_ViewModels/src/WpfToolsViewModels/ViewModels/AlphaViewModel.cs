@@ -486,7 +486,7 @@ namespace Torratra.ViewModels
             {
                 acquisition.DeviceState.IsDirty = true;
                 acquisition.DeviceState.LaserPower = SpectrometerVm.LaserPower;
-                acquisition.DeviceState.Rastor = SpectrometerVm.RasterPower == RasterPower.Enable_Rastor;
+                acquisition.DeviceState.Rastor = SpectrometerVm.RasterPower == RasterPower.On;
                 acquisition.DeviceState.Referencing = SpectrometerVm.Referencing;
                 acquisition.DeviceState.Baselining = SpectrometerVm.Baselined;
                 acquisition.DeviceState.AutoIntegration = SpectrometerVm.AutoIntegration;

@@ -569,7 +569,7 @@ namespace Torratra.ViewModels.LibraryViewModels
         private void GenerateLibraryReport(object o)
         {
             var selectedLib = o as LibraryAdapter;
-            if (o != null)
+            if (selectedLib != null)
             {
                 var recordHandler = new RecordHandler();
                 var defaultFileNamePdf = $"{selectedLib.Name}_{OPStrings.Version}-{selectedLib.Version}_{LibraryStrings.Library}_{DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss")}";

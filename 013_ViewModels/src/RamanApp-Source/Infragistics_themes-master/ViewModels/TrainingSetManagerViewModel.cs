@@ -255,7 +255,7 @@ namespace Torratra.ViewModels
         {
             LibraryAdapter selectedLib = (o as LibraryAdapter);
 
-            if (o != null)
+            if (selectedLib != null)
             {
                 RecordHandler saveReport = new RecordHandler();
                 string saveFile = string.Format("{0}_{1}-{2}_{3}_{4}", selectedLib.Name, OPStrings.Version, selectedLib.Version, LibraryStrings.TrainingSet, DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss"));

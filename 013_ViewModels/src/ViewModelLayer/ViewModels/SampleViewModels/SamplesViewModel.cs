@@ -30,7 +30,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using Torratra.DataTypes.Sample;
 using Torratra.DataTypes.VirtualObjects.Signatures;
-using Torratra.Helpers.Validators;
 using Torratra.Records;
 using Control = System.Windows.Controls.Control;
 using WpfComponents.WpfStrings.ColumnHeaderStrings;
@@ -418,7 +417,7 @@ namespace Torratra.ViewModels
             {
                 var newSample = spectrumItem.ToSample();
 
-                newSample.ComplianceMetaData.Author = new User()
+                newSample.ComplianceMetaData.Author = new Torratra.DataTypes.User()
                 {
                     UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
                     UserName = ComplianceController.Singleton().CurrentUser.UserName,

@@ -26,7 +26,6 @@ using WpfComponents.SubWindows;
 using WpfComponents.UserControls.OperatingProcedures;
 using ComplianceWpf;
 using Torratra.Common;
-using Torratra.Helpers.License;
 using System.Windows.Input;
 using Torratra.Instruments.Devices;
 using Torratra.Compliance.ORM;
@@ -1548,7 +1547,7 @@ namespace Torratra.ViewModels
                 Prefix = PrefixBox.Text
             };
             _currentOp.Op.ComplianceMetaData.LastModified = new GlobalDateTime(true).UnixTime;
-            _currentOp.Op.ComplianceMetaData.Author = new User
+            _currentOp.Op.ComplianceMetaData.Author = new Torratra.DataTypes.User
             {
                 UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
                 UserName = ComplianceController.Singleton().CurrentUser.UserName,
@@ -1610,7 +1609,7 @@ namespace Torratra.ViewModels
                     _currentOp.Op.Verification.TrainingSetName = SelectedTrainingSet.FirstOrDefault().Library.Name;
                     _currentOp.Op.Verification.Version = SelectedTrainingSet.FirstOrDefault().Version;
                     _currentOp.Op.Verification.SampleName = SelectedTrainingSet.FirstOrDefault().Library.TrainingSetSampleName;
-                    _currentOp.Op.Verification.ConfidenceInterval = Math.Round(_confidenceInterval, 2);
+                    _currentOp.Op.Verification.ConfidenceInterval = Math.Round(_confidenceInterval, 3);
                 }
             }
             else
@@ -1696,7 +1695,7 @@ namespace Torratra.ViewModels
             if (OpController.OperatingProcedureExists(_currentOp.Op.Guid) == false || _editing)
             {
                 _opController.UpdateControllerOperatingProcedure(_currentOp.Op);
-                saved = new RetVal(_opController.SaveCurrent(_editing ? EventAction.UpdateOperatingProcedure : EventAction.CreateOperatingProcedure));
+                saved = new RetVal(_opController.SaveCurrent(_editing ? EventAction.UpdateOperatingProcedure : EventAction.CreateOperatingProcedure)) { Message = ViewModelStrings.SAVE_FAILURE };
                 updateOpGuidItems();
                 _isSaveOperation = true;
                 MainWpfManager.Instance.MainArea.SetControl("OPSelect");
@@ -1859,8 +1858,8 @@ namespace Torratra.ViewModels
                 if (_currentOp.Op.Verification != null && _currentOp.Op.Verification.TrainingSet != Guid.Empty)
                 {
                     VerificationCheckboxDecorator.CheckBoxDecorator.IsChecked = true;
-                    SelectedConfidenceInterval = AvailableConfidenceIntervals.Contains(1 - Math.Round(_currentOp.Op.Verification.ConfidenceInterval, 2))
-                        ? 1 - Math.Round(_currentOp.Op.Verification.ConfidenceInterval, 2)
+                    SelectedConfidenceInterval = AvailableConfidenceIntervals.Contains(1 - Math.Round(_currentOp.Op.Verification.ConfidenceInterval, 3))
+                        ? 1 - Math.Round(_currentOp.Op.Verification.ConfidenceInterval, 3)
                         : .99;
                     SelectedTrainingSet = new ObservableCollection<LibraryAdapter>();
 
@@ -2543,7 +2542,7 @@ namespace Torratra.ViewModels
 
             if (VerificationCheckboxDecorator.CheckBoxDecorator.IsChecked != (_currentOp.Op.Verification == null))
             {
-                if (_currentOp.Op.Verification != null && (_currentOp.Op.Verification.ConfidenceInterval != Math.Round(_confidenceInterval, 2) || _VerificationSampleChanged))
+                if (_currentOp.Op.Verification != null && (_currentOp.Op.Verification.ConfidenceInterval != Math.Round(_confidenceInterval, 3) || _VerificationSampleChanged))
                 {
                     return true;
                 }

@@ -11,8 +11,8 @@ using Torratra.Helpers;
 using WpfComponents.BaseWpfDecorators;
 using Torratra.DataTypes.Library;
 using Controllers;
-using Instruments;
 using WpfComponents.SubWindows;
+using Sample = Torratra.DataTypes.Sample;
 
 namespace Torratra.ViewModels
 {
