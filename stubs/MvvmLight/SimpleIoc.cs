@@ -1,6 +1,7 @@
 // Stands in for MvvmLight's SimpleIoc: the container behind CommonServiceLocator's ServiceLocator. Each registered
 // class is created once, when first asked for, through its one public constructor or the one marked
-// [PreferredConstructor]; that constructor's parameters are resolved from the other registrations.
+// [PreferredConstructor] (or by the factory it was registered with); that constructor's parameters are resolved from
+// the other registrations.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,7 @@ namespace GalaSoft.MvvmLight.Ioc
     public class SimpleIoc : IServiceLocator
     {
         private readonly HashSet<Type> _registered = new HashSet<Type>();
+        private readonly Dictionary<Type, Func<object>> _factories = new Dictionary<Type, Func<object>>();
         private readonly Dictionary<Type, Dictionary<string, object>> _instances = new Dictionary<Type, Dictionary<string, object>>();
 
         public static SimpleIoc Default { get; } = new SimpleIoc();
@@ -21,6 +23,15 @@ namespace GalaSoft.MvvmLight.Ioc
             lock (_registered)
             {
                 _registered.Add(typeof(TClass));
+            }
+        }
+
+        public void Register<TClass>(Func<TClass> factory) where TClass : class
+        {
+            lock (_registered)
+            {
+                _registered.Add(typeof(TClass));
+                _factories[typeof(TClass)] = factory;
             }
         }
 
@@ -38,9 +49,9 @@ namespace GalaSoft.MvvmLight.Ioc
                 }
                 if (!byKey.TryGetValue(key ?? string.Empty, out var instance))
                 {
-                    var constructor = GetConstructor(serviceType);
-                    var arguments = constructor.GetParameters().Select(p => GetInstance(p.ParameterType, null)).ToArray();
-                    byKey[key ?? string.Empty] = instance = constructor.Invoke(arguments);
+                    byKey[key ?? string.Empty] = instance = _factories.TryGetValue(serviceType, out var factory)
+                        ? factory()
+                        : Construct(serviceType);
                 }
                 return instance;
             }
@@ -63,6 +74,12 @@ namespace GalaSoft.MvvmLight.Ioc
         }
 
         public IEnumerable<TService> GetAllInstances<TService>() => GetAllInstances(typeof(TService)).Cast<TService>();
+
+        private object Construct(Type serviceType)
+        {
+            var constructor = GetConstructor(serviceType);
+            return constructor.Invoke(constructor.GetParameters().Select(p => GetInstance(p.ParameterType, null)).ToArray());
+        }
 
         private static ConstructorInfo GetConstructor(Type serviceType)
         {
