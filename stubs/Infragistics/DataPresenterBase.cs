@@ -230,7 +230,7 @@ namespace Infragistics.Windows.DataPresenter
             _grid.Columns.Clear();
             foreach (var field in _fields)
             {
-                _grid.Columns.Add(field.CreateColumn(itemType?.GetProperty(field.Name)?.CanWrite == false));
+                _grid.Columns.Add(field.CreateColumn(itemType?.GetProperty(field.Name)));
             }
             _records = items.Select(item => new DataRecord(this, item, _fields)).ToList();
             _activeRecord = null;

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -61,25 +62,27 @@ namespace Infragistics.Windows.DataPresenter
             return dataItem;
         }
 
-        /// <summary>A column showing the field; it is read-only where AllowEdit is false or the property can't be set.</summary>
-        internal DataGridColumn CreateColumn(bool propertyIsReadOnly)
+        /// <summary>A column showing the field, a check box for a true/false property; it is read-only where AllowEdit is
+        /// false or the property can't be set.</summary>
+        internal DataGridColumn CreateColumn(PropertyInfo property)
         {
-            var readOnly = AllowEdit == false || propertyIsReadOnly;
+            var readOnly = AllowEdit == false || property?.CanWrite == false;
             var binding = new Binding("DataItem." + Path) { Mode = readOnly ? BindingMode.OneWay : BindingMode.Default };
             if (Format != null)
             {
                 binding.StringFormat = "{0:" + Format + "}";
                 binding.ConverterCulture = FormatProvider as CultureInfo;
             }
-            return new DataGridTextColumn
-            {
-                Header = Label ?? Name,
-                Binding = binding,
-                Visibility = Visibility,
-                Width = Width.ToDataGridLength(),
-                IsReadOnly = readOnly,
-                CanUserResize = AllowResize != false
-            };
+            var column = property?.PropertyType == typeof(bool) || property?.PropertyType == typeof(bool?)
+                ? (DataGridBoundColumn)new DataGridCheckBoxColumn()
+                : new DataGridTextColumn();
+            column.Header = Label ?? Name;
+            column.Binding = binding;
+            column.Visibility = Visibility;
+            column.Width = Width.ToDataGridLength();
+            column.IsReadOnly = readOnly;
+            column.CanUserResize = AllowResize != false;
+            return column;
         }
     }
 
