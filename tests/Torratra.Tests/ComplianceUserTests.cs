@@ -43,6 +43,7 @@ namespace Torratra.Tests
 
             Assert.Equal("admin", _fixture.Compliance.CurrentUser.UserName);
             Assert.NotNull(Users.Admin);
+            Assert.NotNull(Users.LabManager); // the administrator has the library, training set and procedure pages
             Assert.NotNull(_fixture.Compliance.OpController);
             Assert.NotNull(_fixture.Compliance.LibraryController);
             Assert.Equal(1, initialized);
@@ -91,6 +92,7 @@ namespace Torratra.Tests
 
             Assert.True(_fixture.LogIn("forced", UserPassword));
             Assert.Equal(1, expired);
+            Assert.Null(Users.LabManager);
 
             _fixture.CreateUser("aging", UserGroups.RoutineUser);
             Assert.Equal(1, expired);

@@ -62,7 +62,7 @@ namespace Controllers
         public AdminController Admin { get; private set; }
 
         /// <summary>
-        /// Gets the laboratory manager's rights; null unless a laboratory manager is logged in.
+        /// Gets the laboratory manager's rights; null unless a laboratory manager or an administrator is logged in.
         /// </summary>
         public RoutineUserController LabManager { get; private set; }
 
@@ -100,7 +100,7 @@ namespace Controllers
 
             _currentUser = user;
             RoutineUser = new RoutineUserController(_usersQuery, _eventController) { CurrentUser = user };
-            LabManager = user.GroupId == (int)UserGroups.LaboratoryManager ? RoutineUser : null;
+            LabManager = user.GroupId <= (int)UserGroups.LaboratoryManager ? RoutineUser : null;
             Admin = null;
             if (user.GroupId == (int)UserGroups.Administrator)
             {
@@ -112,7 +112,6 @@ namespace Controllers
             _systemConfigurationController.ResetTimer();
             AddEvent(EventAction.LoginSucceded, user.UserName, user.FullName);
             LoginEvent.Raise();
-            SuccessfulLogin.Raise();
 
             if (user.ChangePassword || IsPasswordExpired(user))
             {

@@ -174,7 +174,7 @@ namespace Torratra.ViewModels
 
             OpenSpectralProcessingWindowCommand = new RelayCommand<object>(OpenSpectralProcessingWindow);
             OpenDualStepperWindowCommand = new RelayCommand<object>(OpenDualStepperWindow);
-            OpenLineScanStepperWindowCommand = new RelayCommand<object>(OpenLineScanStepperWindow);
+            OpenLineScanStepperWindowCommand = new RelayCommand<object>(OpenLineScanStepperWindow, o => SpectrometerVm.Spectrometer?.LineScanAcquisition != null);
 
             SetReportImageCommand = new RelayCommand<object>(SetReportImage);
 
