@@ -27,6 +27,8 @@ namespace Torratra.Helpers
         {
             DataRecord record = ((FrameworkElement)e.OriginalSource).DataContext as DataRecord;
             RightClickCmd?.Execute(record?.DataItem);
+            if (Grid.ContextMenu != null)
+                Grid.ContextMenu.Tag = record?.DataItem; // the grid's right-click menu acts on this row's item
         }
     }
 }

@@ -147,25 +147,28 @@ namespace Torratra.Records
         /// </summary>
         public static string ChooseDirectoryDialog()
         {
-            var displayName = Marshal.AllocCoTaskMem(_maxPath * sizeof(char));
-            try
+            return OnUiThread(() =>
             {
-                var info = new BrowseInfo
+                var displayName = Marshal.AllocCoTaskMem(_maxPath * sizeof(char));
+                try
                 {
-                    Owner = new System.Windows.Interop.WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle,
-                    DisplayName = displayName,
-                    Flags = _bifReturnOnlyFsDirs | _bifNewDialogStyle
-                };
-                var idList = SHBrowseForFolder(ref info);
-                var path = new StringBuilder(_maxPath);
-                var chosen = idList != IntPtr.Zero && SHGetPathFromIDList(idList, path);
-                Marshal.FreeCoTaskMem(idList);
-                return chosen ? path.ToString() : null;
-            }
-            finally
-            {
-                Marshal.FreeCoTaskMem(displayName);
-            }
+                    var info = new BrowseInfo
+                    {
+                        Owner = new System.Windows.Interop.WindowInteropHelper(System.Windows.Application.Current.MainWindow).Handle,
+                        DisplayName = displayName,
+                        Flags = _bifReturnOnlyFsDirs | _bifNewDialogStyle
+                    };
+                    var idList = SHBrowseForFolder(ref info);
+                    var path = new StringBuilder(_maxPath);
+                    var chosen = idList != IntPtr.Zero && SHGetPathFromIDList(idList, path);
+                    Marshal.FreeCoTaskMem(idList);
+                    return chosen ? path.ToString() : null;
+                }
+                finally
+                {
+                    Marshal.FreeCoTaskMem(displayName);
+                }
+            });
         }
 
         /// <summary>
@@ -254,22 +257,25 @@ namespace Torratra.Records
         /// </summary>
         private static string AskSavePath(string filter, string fileName, string title)
         {
-            var dialog = new SaveFileDialog
+            return OnUiThread(() =>
             {
-                Filter = filter,
-                Title = title,
-                FileName = fileName,
-                InitialDirectory = Path.GetDirectoryName(LastSaveFilePath),
-                AddExtension = true,
-                OverwritePrompt = true
-            };
-            if (dialog.ShowDialog() != true)
-            {
-                return null;
-            }
+                var dialog = new SaveFileDialog
+                {
+                    Filter = filter,
+                    Title = title,
+                    FileName = fileName,
+                    InitialDirectory = Path.GetDirectoryName(LastSaveFilePath),
+                    AddExtension = true,
+                    OverwritePrompt = true
+                };
+                if (dialog.ShowDialog() != true)
+                {
+                    return null;
+                }
 
-            LastSaveFilePath = dialog.FileName;
-            return dialog.FileName;
+                LastSaveFilePath = dialog.FileName;
+                return dialog.FileName;
+            });
         }
 
         /// <summary>
@@ -277,20 +283,32 @@ namespace Torratra.Records
         /// </summary>
         private static List<string> AskOpenPaths(string filter, bool multiselect, string title)
         {
-            var dialog = new Microsoft.Win32.OpenFileDialog
+            return OnUiThread(() =>
             {
-                Filter = filter,
-                Title = title,
-                Multiselect = multiselect,
-                InitialDirectory = Path.GetDirectoryName(LastSaveFilePath)
-            };
-            if (dialog.ShowDialog() != true)
-            {
-                return new List<string>();
-            }
+                var dialog = new Microsoft.Win32.OpenFileDialog
+                {
+                    Filter = filter,
+                    Title = title,
+                    Multiselect = multiselect,
+                    InitialDirectory = Path.GetDirectoryName(LastSaveFilePath)
+                };
+                if (dialog.ShowDialog() != true)
+                {
+                    return new List<string>();
+                }
 
-            LastSaveFilePath = dialog.FileName;
-            return dialog.FileNames.ToList();
+                LastSaveFilePath = dialog.FileName;
+                return dialog.FileNames.ToList();
+            });
+        }
+
+        /// <summary>
+        /// Shows a dialog on the UI thread: through the application's dispatcher when called from another thread.
+        /// </summary>
+        private static T OnUiThread<T>(Func<T> dialog)
+        {
+            var dispatcher = System.Windows.Application.Current?.Dispatcher;
+            return dispatcher == null || dispatcher.CheckAccess() ? dialog() : dispatcher.Invoke(dialog);
         }
 
         #endregion

@@ -120,6 +120,7 @@ namespace Torratra.ViewModels.LibraryViewModels
 
         private void ControllerInitializedHandler(object sender, EventArgs e)
         {
+            Controller = ComplianceController.Singleton().LibraryController;
             RefreshItemsListerner(ComplianceController.Singleton().LibraryController.RefreshEvent);
         }
 

@@ -332,9 +332,12 @@ namespace ComplianceWpf.ViewModels
         private void ResetFilters(object o)
         {
             _isUpdatingEvents = true;
-            ToDate = DateTime.Now;
-            var minDateTime = _allEvents.Min(x => x.Created).DateTime;
-            FromDate = new DateTime(minDateTime.Year, minDateTime.Month, minDateTime.Day, 00, 00, 00);
+            if (_allEvents.Any())
+            {
+                ToDate = DateTime.Now;
+                var minDateTime = _allEvents.Min(x => x.Created).DateTime;
+                FromDate = new DateTime(minDateTime.Year, minDateTime.Month, minDateTime.Day, 00, 00, 00);
+            }
             SelectedAction = Actions.First();
             SelectedUser = Users.First();
             SelectedSerialNumber = SerialNumbers.First();

@@ -114,6 +114,7 @@ namespace Torratra.ViewModels.LibraryViewModels
 
         private void ControllerInitializedHandler(object sender, EventArgs e)
         {
+            Controller = ComplianceController.Singleton().TrainingSetsController;
             RefreshItemsListerner(ComplianceController.Singleton().TrainingSetsController.RefreshEvent);
         }
 
