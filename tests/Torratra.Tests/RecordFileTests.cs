@@ -193,7 +193,7 @@ namespace Torratra.Tests
             _handler.LoadRmnFile(InFolder("group.rmn"));
             Assert.Equal(new[] { "One", "Two" }, _handler.LoadedRmn.Select(x => x.Name));
 
-            Assert.False(_handler.SaveRmnFile(new ERR(false), InFolder("group.lib"), group.Spectra).IsAnError);
+            Assert.False(_handler.SaveRmnFile(new ERR(false), InFolder("group.lib"), group.Spectra.ToList()).IsAnError);
             Assert.Equal("Wavenumber\tOne\tTwo", File.ReadLines(InFolder("group.lib")).First());
             Assert.Equal(new[] { 100, 101 }, _handler.ImportList<Sample>(new[] { InFolder("group.lib") }, false).Select(x => x.FirstWavenumber));
         }

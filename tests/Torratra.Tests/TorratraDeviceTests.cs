@@ -117,6 +117,21 @@ namespace Torratra.Tests
             Assert.True(File.Exists(Path.Combine(folder, "Scan001.spc")));
             Assert.False(File.Exists(Path.Combine(folder, "Scan001.rmn")));
 
+            // no folder chosen (the default, or Choose cancelled): the user's Documents folder
+            var prefix = "Scan" + Guid.NewGuid().ToString("N");
+            settings.AutoSaveSettings.SaveDirectory = null;
+            settings.AutoSaveSettings.Prefix = prefix;
+            var documentsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), prefix + "000.spc");
+            try
+            {
+                Assert.False((await spectrometer.StartOpAcquisition(new ERR(false), true, op)).IsAnError);
+                Assert.True(File.Exists(documentsFile));
+            }
+            finally
+            {
+                File.Delete(documentsFile);
+            }
+
             // an MQX benchtop: the spectrum is read and made with the device's identity
             new SimulatedSpectrometer(SpectrometerKind.FoxCreek, "COM36") { Sample = "Polystyrene" };
             var benchtop = await Connected("COM36");

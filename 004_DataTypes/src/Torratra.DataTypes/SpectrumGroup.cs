@@ -1,11 +1,14 @@
-using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
 
 namespace Torratra.DataTypes
 {
     /// <summary>
     /// A named group of spectra in the spectra workspace (recent acquisitions, averages, a user group or a library).
+    /// The grids that show it see its spectra and their <see cref="Count" /> change.
     /// </summary>
-    public class SpectrumGroup
+    public class SpectrumGroup : INotifyPropertyChanged
     {
         public SpectrumGroup(int id, string groupName, string groupFilePath, bool enabled, bool local)
         {
@@ -15,7 +18,8 @@ namespace Torratra.DataTypes
             Enabled = enabled;
             Local = local;
             Description = string.Empty;
-            Spectra = new List<SpectrumItem>();
+            Spectra = new ObservableCollection<SpectrumItem>();
+            Spectra.CollectionChanged += (sender, e) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Count)));
         }
 
         /// <summary>
@@ -45,7 +49,7 @@ namespace Torratra.DataTypes
         /// </summary>
         public bool Modified { get; set; }
 
-        public List<SpectrumItem> Spectra { get; set; }
+        public ObservableCollection<SpectrumItem> Spectra { get; }
 
         public int Count
         {
@@ -69,12 +73,17 @@ namespace Torratra.DataTypes
 
         public void RemoveChildWithId(int id)
         {
-            Spectra.RemoveAll(x => x.Id == id);
+            foreach (var spectrum in Spectra.Where(x => x.Id == id).ToList())
+            {
+                Spectra.Remove(spectrum);
+            }
         }
 
         public void ClearSpectra()
         {
             Spectra.Clear();
         }
+
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 }

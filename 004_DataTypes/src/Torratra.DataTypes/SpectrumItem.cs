@@ -1,15 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Newtonsoft.Json;
 
 namespace Torratra.DataTypes
 {
     /// <summary>
-    /// A spectrum as the instrument sends it (JSON) and as the spectra workspace shows it.
+    /// A spectrum as the instrument sends it (JSON) and as the spectra workspace shows it; the grids that show it see
+    /// its <see cref="MatchScore" /> change.
     /// </summary>
-    public class SpectrumItem
+    public class SpectrumItem : INotifyPropertyChanged
     {
+        private float _matchScore;
+
         public SpectrumItem()
         {
             Intensities = new List<float>();
@@ -196,7 +200,17 @@ namespace Torratra.DataTypes
         /// </summary>
         public string Path { get; set; }
 
-        public float MatchScore { get; set; }
+        public float MatchScore
+        {
+            get { return _matchScore; }
+            set
+            {
+                _matchScore = value;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(MatchScore)));
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Gets or sets the library matches (Pearson correlation) the instrument found.

@@ -229,7 +229,7 @@ namespace Torratra.Records
                 return err;
             }
 
-            var spectra = ObjectToSave is SpectrumGroup group ? group.Spectra : new List<SpectrumItem> { (SpectrumItem)ObjectToSave };
+            var spectra = ObjectToSave is SpectrumGroup group ? group.Spectra.ToList() : new List<SpectrumItem> { (SpectrumItem)ObjectToSave };
             return await Task.Run(() => SaveRmnFile(err, Path.ChangeExtension(path, extension), spectra));
         }
 

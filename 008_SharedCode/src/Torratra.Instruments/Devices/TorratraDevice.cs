@@ -286,13 +286,20 @@ namespace Torratra.Instruments.Devices
         /// <summary>
         /// Save the spectrum in the auto save directory when the user's settings ask for it: named by the prefix and the
         /// next free number (<see cref="RecordHandler.GetAutoSaveSingleFileCount" />), in the file type, or in each type
-        /// for any other value (*ALL).
+        /// for any other value (*ALL). With no directory set, in the user's Documents folder.
         /// </summary>
         private async Task<ERR> AutoSave(ERR err, SpectrumItem spectrum)
         {
             var autoSave = _settings.AutoSaveSettings;
             if (spectrum != null && autoSave.AutoSaveOn)
             {
+                if (string.IsNullOrEmpty(autoSave.SaveDirectory))
+                {
+                    // no folder chosen: the user's Documents folder, where the user's files go (DataLocations.SupportFilePath)
+                    autoSave = new AutoSaveSettings().Copy(autoSave);
+                    autoSave.SaveDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                }
+
                 var number = await _recordHandler.GetAutoSaveSingleFileCount(autoSave);
                 RecordHandler.LastSaveFilePath = Path.Combine(autoSave.SaveDirectory,
                     autoSave.Prefix + number.ToString().PadLeft(autoSave.ZerosPadding, '0'));

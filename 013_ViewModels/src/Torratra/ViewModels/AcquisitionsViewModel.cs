@@ -126,7 +126,7 @@ namespace Torratra.ViewModels
             }
             else
             {
-                _libraryVm.CurrentSpectrumItems = _selectedItems;
+                _libraryVm.CurrentSpectrumItems = new List<SpectrumItem>(_selectedItems);
                 if (_libraryVm.CanCorrelateCurrentItemsAgainstSelectedLibrary(new object()))
                 {
                     _libraryVm.CorrelateCurrentItemsAgainstSelectedLibrary(new object());

@@ -194,13 +194,14 @@ namespace ComplianceWpf.ViewModels
 
         private void SaveSample(object param)
         {
-            var saveWindow = new SaveCommentWindow(SampleAdapter.Sample, false)
+            // the comment window and the author need the compliance database: the plain build saves straight away
+            var saveWindow = !GlobalParams.IsVelvivel ? null : new SaveCommentWindow(SampleAdapter.Sample, false)
             {
                 Owner = System.Windows.Application.Current.MainWindow,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };
 
-            if (saveWindow.ShowCommentWindow())
+            if (saveWindow == null || saveWindow.ShowCommentWindow())
             {
                 SampleAdapter.Sample.SampleMetaData.Comment = DetailsBoxDecorator.Text;
                 SampleAdapter.Sample.Name = NameBoxDecorator.Text.TrimStart().TrimEnd();
@@ -209,16 +210,16 @@ namespace ComplianceWpf.ViewModels
                 SampleAdapter.Sample.SampleMetaData.Container = SampleContainerBox.Text;
 
                 SampleAdapter.Sample.ComplianceMetaData.LastModified = new GlobalDateTime(true).UnixTime;
-                SampleAdapter.Sample.ComplianceMetaData.Author = new Torratra.DataTypes.User
-                {
-                    UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
-                    UserName = ComplianceController.Singleton().CurrentUser.UserName,
-                    FullName = ComplianceController.Singleton().CurrentUser.FullName,
-                    GroupId = ComplianceController.Singleton().CurrentUser.GroupId
-                };
 
                 if (GlobalParams.IsVelvivel)
                 {
+                    SampleAdapter.Sample.ComplianceMetaData.Author = new Torratra.DataTypes.User
+                    {
+                        UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
+                        UserName = ComplianceController.Singleton().CurrentUser.UserName,
+                        FullName = ComplianceController.Singleton().CurrentUser.FullName,
+                        GroupId = ComplianceController.Singleton().CurrentUser.GroupId
+                    };
                     SampleController.SaveComment = ((SaveCommentViewModel)saveWindow.DataContext).DescriptionBox.Text;
                     SampleController.EditSample(SampleAdapter.Sample);
                 }
