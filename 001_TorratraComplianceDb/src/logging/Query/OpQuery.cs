@@ -172,6 +172,10 @@ namespace Torratra.Compliance.Sql
     public bool UpdateSync(Guid opGuid, int version, bool sync)
     {
       var op = GetFromGuidAndVersion(opGuid, version);
+      if (op == null)
+      {
+        return false;
+      }
       op.Sync = sync;
       return Update(op);
     }
