@@ -39,7 +39,7 @@ namespace ComplianceWpf.WpfObjects
 
 		private void SaveClick( object sender, RoutedEventArgs e )
 		{
-			if( _passwordConfigurationVm.SavePasswordConfiguration() )
+			if( _passwordConfigurationVm?.SavePasswordConfiguration() == true )
 			{
 				Event.Raise();
 				Close();
