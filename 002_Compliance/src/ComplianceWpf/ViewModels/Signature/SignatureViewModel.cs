@@ -67,7 +67,7 @@ namespace ComplianceWpf.ViewModels
         public bool LockLevel
         {
             get { return _lockLevel; }
-            set { _lockLevel = !value; this.OnPropertyChanged("LockLevel"); }
+            set { _lockLevel = value; this.OnPropertyChanged("LockLevel"); }
         }
 
         public ObservableCollection<string> Reasons
