@@ -169,7 +169,7 @@ namespace ComplianceWpf.ViewModels
                                 foreach (var eventse in Events)
                                 {
                                     events.Append(
-                                        $"{eventse.Type.AsString()};{eventse.Action.AsString()};{eventse.Created};{eventse.UserId};{eventse.DeviceSerialNum};{eventse.Details}\r\n");
+                                        $"{eventse.Type.AsString()};{eventse.Action.AsString()};{eventse.Created};{eventse.UserId};{eventse.DeviceSerialNum};{CsvField(eventse.Details)}\r\n");
                                 }
                                 File.WriteAllText(path, events.ToString());
                             }
@@ -187,6 +187,13 @@ namespace ComplianceWpf.ViewModels
                 _messageWindow.CymenexMessageOkay("Error Exporting Audit Trail", e.Message);
                 SystemLogger.Exception(_logger, "Error exporting audit trail", e);
             }
+        }
+
+        private static string CsvField(string value)
+        {
+            if (value == null) return string.Empty;
+            if (value.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0) return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
 
         private void ArchiveEvents(object param)
