@@ -553,9 +553,10 @@ namespace Controllers
                             library.LevelOneSignatures.Clear();
                             library.LevelTwoSignatures.Clear();
 
-                            results.Item2.IsAnError = !Create(library, EventAction.TrainingSetImport);
+                            bool created = Create(library, EventAction.TrainingSetImport);
+                            results.Item2.IsAnError |= !created;
 
-                            if (!results.Item2.IsAnError)
+                            if (created)
                             {
                                 DbTraining dbLibrary = _trainingQuery.Get(library.Id);
                                 foreach (BaseSignature sigLevelOne in oldSignaturesLevelOne)
@@ -602,7 +603,7 @@ namespace Controllers
                                     }
                                 }
 
-                                results.Item2.IsAnError = !_trainingQuery.SaveFlush(dbLibrary);
+                                results.Item2.IsAnError |= !_trainingQuery.SaveFlush(dbLibrary);
                             }
                         }
                     }
@@ -612,6 +613,7 @@ namespace Controllers
             catch (Exception ex)
             {
                 SystemLogger.Exception(_logger, "Error importing a TrainingSet", ex);
+                results.Item2.IsAnError = true;
             }
             return results;
         }
@@ -800,7 +802,7 @@ namespace Controllers
                 {
                     deserializedArchive.Version = dbLib.Version + 1;
                     _trainingQuery.Delete(deserializedArchive.Id);
-                    Create(deserializedArchive, EventAction.TrainingSetRevert, archiveDbLib.Version);
+                    ret = Create(deserializedArchive, EventAction.TrainingSetRevert, archiveDbLib.Version);
                 }
                 else
                 {
@@ -810,7 +812,7 @@ namespace Controllers
             else
             {
                 deserializedArchive.Version = GetHighestVersion(deserializedArchive.Id) + 1;
-                Create(deserializedArchive, EventAction.TrainingSetRevert, archiveDbLib.Version);
+                ret = Create(deserializedArchive, EventAction.TrainingSetRevert, archiveDbLib.Version);
             }
 
             CurrentComment = string.Empty;
