@@ -614,6 +614,7 @@ namespace Controllers
             }
             catch (Exception e)
             {
+                results.Item2.IsAnError = true;
                 SystemLogger.Exception(_logger, "Error importing a Sample", e);
             }
 
@@ -670,6 +671,7 @@ namespace Controllers
                                 status = _rh.SaveRmnFile(status, Path.Combine(Path.GetDirectoryName(saveFileDialog.FileName),
                                     $"{sam.Sample.Name}({sam.Sample.SampleId.ToString().Split('-').FirstOrDefault()})_Sample({sam.Sample.JsonVersion})_{DateTime.Now.ToString("MM-dd-yyyy_hh-mm-ss")}{Path.GetExtension(saveFileDialog.FileName)}"),
                                     new List<SpectrumItem>() { sam.Sample.ToSpectrumItem() });
+                                result = status != null && !status.IsAnError;
                             }
                         }
                     }
@@ -758,7 +760,7 @@ namespace Controllers
                 {
                     sample.Version = GetHighestVersion(currentSample.SampleId) + 1;
                     RemoveSample(sample);
-                    Save(sample, false, true, archiveDbSample.Version);
+                    result = Save(sample, false, true, archiveDbSample.Version);
                 }
                 else
                 {
@@ -768,7 +770,7 @@ namespace Controllers
             else
             {
                 sample.Version = GetHighestVersion(sample.SampleId) + 1;
-                Save(sample, false, true, archiveDbSample.Version);
+                result = Save(sample, false, true, archiveDbSample.Version);
             }
 
             return result;
