@@ -568,9 +568,10 @@ namespace Controllers
                             op.LevelTwoSignatures.Clear();                            
 
                             var dbop = new DbOperatingProcedure(op.Guid, op.Version, op.Name, JsonConvert.SerializeObject(op));
-                            results.Item2.IsAnError = !Add(dbop, EventAction.OperatingProcedureImport);
+                            bool added = Add(dbop, EventAction.OperatingProcedureImport);
+                            results.Item2.IsAnError |= !added;
 
-                            if (!results.Item2.IsAnError) //Add the signatures
+                            if (added) //Add the signatures
                             {
                                 foreach (var sig in l1sigs)
                                 {
@@ -616,7 +617,7 @@ namespace Controllers
                                     }
                                 }
 
-                                results.Item2.IsAnError = !_opQuery.SaveFlush(dbop);
+                                results.Item2.IsAnError |= !_opQuery.SaveFlush(dbop);
                             }
                         }
                     }
@@ -627,6 +628,7 @@ namespace Controllers
             catch (Exception ex)
             {
                 SystemLogger.Exception(_logger, "Error importing an Operating Procedure", ex);
+                results.Item2.IsAnError = true;
             }
 
             return results;
@@ -671,7 +673,7 @@ namespace Controllers
                 }
 
                 UpdateControllerOperatingProcedure(ops);
-                SaveCurrent(EventAction.RevertOperatingProcedureRecord, archiveDbOp.Version);
+                worked = SaveCurrent(EventAction.RevertOperatingProcedureRecord, archiveDbOp.Version);
 
                 UpdateAcquireOps.Raise();
             }
