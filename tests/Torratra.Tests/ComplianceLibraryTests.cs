@@ -231,6 +231,15 @@ namespace Torratra.Tests
             Assert.True(again.Item2.IsAnError);
             Assert.Contains(library.Name, again.Item2.ErrorMessage);
             Assert.Equal(2, Controller(training).Load(library.Id).Version);
+
+            // a record that exists stays an error when a later one of the same import is added
+            var other = NewLibrary(training, training ? "libOtherSet" : "libOtherLibrary", 2);
+            var otherPath = Path.Combine(_fixture.Folder, other.Name + Path.GetExtension(path));
+            Assert.False(new RecordHandler().Export(Controller(training).Load(other.Id).Library, otherPath, true).IsAnError);
+            Assert.True(Controller(training).Delete(other));
+            var both = Controller(training).InsertLibraries(Tuple.Create(new RecordHandler().ImportList<Library>(new[] { path, otherPath }, true), new ERR(false)));
+            Assert.True(both.Item2.IsAnError);
+            Assert.Equal(other.Id, Controller(training).Load(other.Id).Library.Id);
         }
     }
 }

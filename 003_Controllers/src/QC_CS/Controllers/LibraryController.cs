@@ -456,8 +456,9 @@ namespace Controllers
                             library.LevelOneSignatures.Clear();
                             library.LevelTwoSignatures.Clear();
 
-                            results.Item2.IsAnError = !Create(library, EventAction.ImportLibrary);
-                            if (results.Item2.IsAnError == false)
+                            var created = Create(library, EventAction.ImportLibrary);
+                            results.Item2.IsAnError |= !created;
+                            if (created)
                             {
                                 var dbLibrary = _libraryQuery.Get(library.Id);
                                 foreach (var sig in newLevelOne)
@@ -503,7 +504,7 @@ namespace Controllers
                                     }
                                 }
                                 dbLibrary.ResultTable = library.Samples.Count.ToString();
-                                results.Item2.IsAnError = !_libraryQuery.SaveFlush(dbLibrary);
+                                results.Item2.IsAnError |= !_libraryQuery.SaveFlush(dbLibrary);
                             }
                         }
                     }
@@ -513,6 +514,7 @@ namespace Controllers
             catch (Exception ex)
             {
                 SystemLogger.Exception(_logger, "Error importing a Library", ex);
+                results.Item2.IsAnError = true;
             }
             return results;
         }
@@ -682,7 +684,7 @@ namespace Controllers
                 {
                     library.Version = liveLibrary.Version + 1;
                     _libraryQuery.Delete(library.Id);
-                    Create(library, EventAction.LibraryReverted, archiveDbLib.Version);
+                    result = Create(library, EventAction.LibraryReverted, archiveDbLib.Version);
                 }
                 else
                 {
@@ -692,7 +694,7 @@ namespace Controllers
             else
             {
                 library.Version = GetHighestVersion(library.Id) + 1;
-                Create(library, EventAction.LibraryReverted, archiveDbLib.Version);
+                result = Create(library, EventAction.LibraryReverted, archiveDbLib.Version);
             }
 
             CurrentComment = string.Empty;
