@@ -93,6 +93,7 @@ namespace Torratra.DataTypes.OperatingProcedures
             Guid = oldOperatingProcedure.Guid.CloneObject<Guid>();
             Name = oldOperatingProcedure.Name.CloneObject<string>();
             Version = oldOperatingProcedure.Version.CloneObject<int>();
+            Enabled = oldOperatingProcedure.Enabled;
             Description = oldOperatingProcedure.Description.CloneObject<string>();
             AcquisitionMethod.Copy(oldOperatingProcedure.AcquisitionMethod);
 
