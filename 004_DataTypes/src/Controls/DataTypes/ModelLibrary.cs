@@ -40,6 +40,15 @@ namespace Torratra.DataTypes.Library
 		public Library(Library library) : this()
 		{
 			Id = library.Id;
+			Name = library.Name;
+			Version = library.Version;
+			TrainingSetModel = library.TrainingSetModel;
+			TrainingSetSampleName = library.TrainingSetSampleName;
+			LevelOneSignatures = new List<BaseSignature>(library.LevelOneSignatures);
+			LevelTwoSignatures = new List<BaseSignature>(library.LevelTwoSignatures);
+			ComplianceMetaData.Created = library.ComplianceMetaData.Created;
+			ComplianceMetaData.LastModified = library.ComplianceMetaData.LastModified;
+			ComplianceMetaData.Author = library.ComplianceMetaData.Author;
 			Description = string.Copy(library.Description);
 			Copyright = string.Copy(library.Copyright);
 			Filter = string.Copy(library.Filter);
