@@ -340,7 +340,8 @@ namespace Torratra.Records
                 }
                 else if (item is Sample && extension.Length == 0)
                 {
-                    err.IsAnError = _allSampleKinds.Count(x => Export(item, path + x).IsAnError) > 0;
+                    err.IsAnError = _allSampleKinds.Where(x => !compliance || x != RecordExtensions.Json)
+                        .Count(x => Export(item, path + x, compliance).IsAnError) > 0;
                 }
                 else
                 {
