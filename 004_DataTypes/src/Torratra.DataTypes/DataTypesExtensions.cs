@@ -510,6 +510,7 @@ namespace Torratra.DataTypes
             }
             catch (Exception)
             {
+                sample = null;
             }
 
             return sample;

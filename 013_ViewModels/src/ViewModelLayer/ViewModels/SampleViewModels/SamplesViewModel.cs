@@ -417,16 +417,16 @@ namespace Torratra.ViewModels
             {
                 var newSample = spectrumItem.ToSample();
 
-                newSample.ComplianceMetaData.Author = new Torratra.DataTypes.User()
-                {
-                    UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
-                    UserName = ComplianceController.Singleton().CurrentUser.UserName,
-                    FullName = ComplianceController.Singleton().CurrentUser.FullName,
-                    GroupId = ComplianceController.Singleton().CurrentUser.GroupId
-                };
-
                 if (newSample != null)
                 {
+                    newSample.ComplianceMetaData.Author = new Torratra.DataTypes.User()
+                    {
+                        UserGuid = ComplianceController.Singleton().CurrentUser.UserId.ToString(),
+                        UserName = ComplianceController.Singleton().CurrentUser.UserName,
+                        FullName = ComplianceController.Singleton().CurrentUser.FullName,
+                        GroupId = ComplianceController.Singleton().CurrentUser.GroupId
+                    };
+
                     newSample.SampleVersionData.MqxFoxCreekVersion = 
                         _spectrometerViewModel.Spectrometer.MqxVersion.ToString();
                     newSample.SampleVersionData.VcommNorthForkVersion = 
