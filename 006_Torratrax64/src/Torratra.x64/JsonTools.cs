@@ -66,7 +66,7 @@ namespace Torratra.Common {
                     complete = true;
                 }
 
-                complete = File.Exists(fileName);
+                complete = complete && File.Exists(fileName);
             } catch (Exception ex) {
                 SystemLogger.Exception(_logger, SystemLogger.MemberLocation(), ex);
             }
