@@ -18,11 +18,15 @@ namespace Torratra.Common {
         }
 
         public static string GetHash(byte[] data) {
-            return BitConverter.ToString(_cryptoService.ComputeHash(data)).Replace("-", "");
+            lock (_cryptoService) {
+                return BitConverter.ToString(_cryptoService.ComputeHash(data)).Replace("-", "");
+            }
         }
 
         public static byte[] ComputeHash(this string text) {
-            return _cryptoService.ComputeHash(Encoding.UTF8.GetBytes(text));
+            lock (_cryptoService) {
+                return _cryptoService.ComputeHash(Encoding.UTF8.GetBytes(text));
+            }
         }
 
         public static string GetHash(SecureString secureString) {
