@@ -1660,7 +1660,7 @@ namespace Torratra.Helpers
                     {
                     Name = "DateTime",
                     Label = DataTypesStrings.Samples_DateTime,
-                    Format = "K", 
+                    Format = "G", 
                     FormatProvider = CultureInfo.CurrentCulture,
                     Visibility = Visibility.Visible,
                     Width = new FieldLength(FieldLength.Auto),
