@@ -4,9 +4,10 @@ namespace Torratra.Helpers.MultiObjectBooleanConverters
    using System.Globalization;
    using System.IO;
    using System.Linq;
+   using System.Windows.Data;
    using Common;
 
-   public class MultiObjectAllFalseBooleanConverter
+   public class MultiObjectAllFalseBooleanConverter : IMultiValueConverter
    {
       private const string _logger = "Torratra.Helpers.MultiObjectBooleanConverters.MultiObjectAllFalseBooleanConverter";
 

@@ -4,9 +4,10 @@ namespace Torratra.Helpers.MultiObjectBooleanConverters
    using System.Globalization;
    using System.IO;
    using System.Linq;
+   using System.Windows.Data;
    using Common;
 
-   public class MultiObjectAnyTrueBooleanConverter
+   public class MultiObjectAnyTrueBooleanConverter : IMultiValueConverter
    {
       private const string _logger = "Torratra.Helpers.MultiObjectBooleanConverters.MultiObjectAnyTrueBooleanConverter";
 
