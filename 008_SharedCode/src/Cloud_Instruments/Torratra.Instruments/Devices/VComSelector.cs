@@ -82,7 +82,7 @@ namespace Torratra.Instruments.Devices
             }
             int startIndex = comPort.LastIndexOf("(", StringComparison.Ordinal) + 1;
             int len = comPort.LastIndexOf(")", StringComparison.Ordinal) - startIndex;
-            return comPort.Substring(startIndex, len);
+            return len < 0 ? comPort : comPort.Substring(startIndex, len);
         }
 
         #endregion
