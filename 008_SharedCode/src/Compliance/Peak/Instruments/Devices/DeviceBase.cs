@@ -128,6 +128,7 @@ namespace Torratra.Instruments.Devices
             }
             catch (Exception ex)
             {
+                err.SetError(ErrorCodeEnum.DEVICE_READ_ERROR, String.Format("Command [{0}] failed", commandToSend));
                 SystemLogger.Exception(_logger, "BaseSendCommandGetStdTerminatedResponse", ex);
             }
 
