@@ -44,7 +44,7 @@ namespace Torratra.Instruments.Firmware
                             {
                                 if (deviceInterface is Profiler) /// If interface is linux and profiler
                                 {
-                                    if (mqxVersion < new Version(3, 3) || vcommVersion < new Version(0, 40))
+                                    if (mqxVersion < new Version(3, 3) || (vcommVersion != null && vcommVersion < new Version(0, 40)))
                                     {
                                         //Assign flasher and load image names
                                         result = new Tuple<ERR, bool, string, string>(err, true, "Torratra.Instruments.Firmware.Profiler.MQX.TorraTra_Vybrid.bin","Torratra.Instruments.Firmware.Profiler.VCOMM.VCOMM_ProcessorCPP");
@@ -52,7 +52,7 @@ namespace Torratra.Instruments.Firmware
                                 }
                                 else
                                 {
-                                    if (mqxVersion < new Version(2, 65) || vcommVersion < new Version(0, 80))
+                                    if (mqxVersion < new Version(2, 65) || (vcommVersion != null && vcommVersion < new Version(0, 80)))
                                     {
                                         //Assign flash and load image names
                                         result = new Tuple<ERR, bool, string, string>(err, true, "Torratra.Instruments.Firmware.MQX_Vybrid.TorraTra_Vybrid.bin", "Torratra.Instruments.Firmware.Linux.VCOMM_ProcessorCPP");
