@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -158,7 +159,6 @@ namespace Torratra.Instruments.Devices
             MaxAutoIntegrationTime = maxAutoIntegrationTime;
 
             err = await InterlockStatus(err);
-            err = await LaserPowerOn(err);
 
             if (LaserPower == 0)
             {
@@ -497,7 +497,7 @@ namespace Torratra.Instruments.Devices
             {
                 await Task.Run(() =>
                 {
-                    err = _session.SendCommandGetResponse(err, "int_time " + integrationTime + "\r", out var resp,
+                    err = _session.SendCommandGetResponse(err, "int_time " + integrationTime.ToString(CultureInfo.InvariantCulture) + "\r", out var resp,
                         ResponseType.STANDARD, 0, 0);
                     TerminalExecutionResponse = resp;
                 });
@@ -520,7 +520,7 @@ namespace Torratra.Instruments.Devices
             {
                 await Task.Run(() =>
                 {
-                    err = _session.SendCommandGetResponse(err, "int_time max " + integrationTime + "\r",
+                    err = _session.SendCommandGetResponse(err, "int_time max " + integrationTime.ToString(CultureInfo.InvariantCulture) + "\r",
                         out var resp, ResponseType.STANDARD, 0, 0);
                     TerminalExecutionResponse = resp;
                 });
