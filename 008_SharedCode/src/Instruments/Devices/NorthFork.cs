@@ -360,8 +360,8 @@ namespace Torratra.Instruments.Devices
 
         public async Task<ERR> GetSmartTip()
         {
-            ERR err = new ERR(false);
             var response = _session.StandardTerminated("status one_wire", _session.QuickTimeout);
+            ERR err = response.Error;
             if (!response.Error.IsAnError)
             {
                 if (response.Response.Contains("ONE_WIRE NOT SUPPORTED") ||
