@@ -5,6 +5,7 @@ using Torratra.DataTypes.UserSettings;
 using Torratra.Instruments.Connections;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -117,13 +118,13 @@ namespace Torratra.Instruments.Devices
 
         public async Task<ERR> ProfilerThresholdSet(ERR err, double threshold)
         {
-            var _ = await BaseSendCommandGetStdTerminatedResponse(err, "profiler threshold " + threshold, 0);
+            var _ = await BaseSendCommandGetStdTerminatedResponse(err, "profiler threshold " + threshold.ToString(CultureInfo.InvariantCulture), 0);
             return err;
         }
 
         public async Task<ERR> ProfilerIntegrationTimeSet(ERR err, double integrationTime)
         {
-            var _ = await BaseSendCommandGetStdTerminatedResponse(err, "profiler int_time " + integrationTime, 0);
+            var _ = await BaseSendCommandGetStdTerminatedResponse(err, "profiler int_time " + integrationTime.ToString(CultureInfo.InvariantCulture), 0);
             return err;
         }
 
