@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Eventing.Reader;
+using System.Globalization;
 using System.IO.Ports;
 using System.Security.Cryptography;
 using System.Threading;
@@ -168,12 +169,12 @@ namespace Torratra.Instruments.BridgeDevices
 
                 if (dirtyState || AcquisitionState.IntegrationTime)
                 {
-                    _session.SendCommandReturnString(string.Format("int_time {0}", AcquisitionState.IntegrationTime.Value), _session.Timeout);
+                    _session.SendCommandReturnString(string.Format(CultureInfo.InvariantCulture, "int_time {0}", AcquisitionState.IntegrationTime.Value), _session.Timeout);
                 }
 
                 if (dirtyState || AcquisitionState.MaxAutoIntegrationTime)
                 {
-                    _session.SendCommandReturnString(string.Format("int_time max {0}", AcquisitionState.MaxAutoIntegrationTime.Value), _session.Timeout);
+                    _session.SendCommandReturnString(string.Format(CultureInfo.InvariantCulture, "int_time max {0}", AcquisitionState.MaxAutoIntegrationTime.Value), _session.Timeout);
                 }
             }
 
@@ -226,12 +227,12 @@ namespace Torratra.Instruments.BridgeDevices
                         raster1.BoostTime = vp;
                         raster2.BoostTime = vp;
 
-                        var ri = rasterResponse.Response.IndexOf("Raster 1: ", StringComparison.Ordinal) + 9;
-                        int.TryParse(rasterResponse.Response.Substring(ri, 3).Replace(" ", string.Empty), out vp);
+                        var ri = rasterResponse.Response.IndexOf("Raster 1: ", StringComparison.Ordinal) + 10;
+                        int.TryParse(rasterResponse.Response.Substring(ri, Math.Min(3, rasterResponse.Response.Length - ri)).Replace(" ", string.Empty), out vp);
                         raster1.Power = vp;
 
-                        ri = rasterResponse.Response.IndexOf("Raster 2: ", StringComparison.Ordinal) + 9;
-                        int.TryParse(rasterResponse.Response.Substring(ri, 3).Replace(" ", string.Empty), out vp);
+                        ri = rasterResponse.Response.IndexOf("Raster 2: ", StringComparison.Ordinal) + 10;
+                        int.TryParse(rasterResponse.Response.Substring(ri, Math.Min(3, rasterResponse.Response.Length - ri)).Replace(" ", string.Empty), out vp);
                         raster2.Power = vp;
 
                         deviceInformation.Rasters.Add(raster1);
