@@ -94,6 +94,12 @@ namespace Torratra.Tests
             Assert.Equal(2800, sample.IntensitiesCount);
             Assert.InRange(PeakWavenumber(sample.Intensities, 200), 999, 1003);
 
+            // a changed value set again before the next acquisition is still sent
+            state.LaserPower.Value = 4;
+            state.LaserPower.Value = 4;
+            Assert.True(bridge.RunAcquisition(new Progress<float>(), CancellationToken.None, false, 1).Successful);
+            Assert.Contains("laserpwr 4", device.Commands);
+
             bridge.DisconnectFromSpectrometer();
             Assert.Equal("software off", device.Commands.Last());
             Assert.False(bridge.Communication.IsConnected());

@@ -58,7 +58,6 @@ namespace Torratra.Instruments.BridgeDevices.State_Objects
             {
                 if (_value.Equals(value))
                 {
-                    IsDirty = false;
                     return;
                 }
                 _value = value;
@@ -87,7 +86,6 @@ namespace Torratra.Instruments.BridgeDevices.State_Objects
             {
                 if (_value.Equals(value))
                 {
-                    IsDirty = false;
                     return;
                 }
                 _value = value;
@@ -117,7 +115,6 @@ namespace Torratra.Instruments.BridgeDevices.State_Objects
             {
                 if (_value.Equals(value))
                 {
-                    IsDirty = false;
                     return;
                 }
                 _value = value;
