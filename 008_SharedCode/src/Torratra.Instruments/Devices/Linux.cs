@@ -598,12 +598,12 @@ namespace Torratra.Instruments.Devices
 
         private ERR DrsIntegrationTime(double time)
         {
-            return SimpleCommand($"drs int_time {time}");
+            return SimpleCommand(string.Format(_culture, "drs int_time {0}", time));
         }
 
         private ERR DrsThreshold(double threshold)
         {
-            return SimpleCommand($"drs threshold {threshold}");
+            return SimpleCommand(string.Format(_culture, "drs threshold {0}", threshold));
         }
 
         private ERR DrsMode(bool isSolid)
@@ -1579,6 +1579,11 @@ namespace Torratra.Instruments.Devices
                     }
 
                     retval = UploadFile(byteArray, file);
+                    if (retval.IsAnError)
+                    {
+                        return retval;
+                    }
+
                     count++;
                 }
 
@@ -1650,14 +1655,14 @@ namespace Torratra.Instruments.Devices
                                 SystemLogger.Info(_logger, "Uploaded NorthFork");
                             }
 
-                            if (files.Where(n => n.Item1.IndexOf("foxcreek", StringComparison.OrdinalIgnoreCase) >= 0).Count() == 1)
+                            if (!err.IsAnError && files.Where(n => n.Item1.IndexOf("foxcreek", StringComparison.OrdinalIgnoreCase) >= 0).Count() == 1)
                             {
                                 err = UpdateFoxCreekFirmware(files.Where(n => n.Item1.IndexOf("foxcreek", StringComparison.OrdinalIgnoreCase) >= 0)
                                     .FirstOrDefault().Item2);
                                 SystemLogger.Info(_logger, "Uploaded FoxCreek");
                             }
 
-                            if (files.Where(n => n.Item1.IndexOf("WagonHound", StringComparison.OrdinalIgnoreCase) >= 0).Count() == 1)
+                            if (!err.IsAnError && files.Where(n => n.Item1.IndexOf("WagonHound", StringComparison.OrdinalIgnoreCase) >= 0).Count() == 1)
                             {
                                 err = UpdateWagonHoundFirmware(files.Where(n => n.Item1.IndexOf("WagonHound", StringComparison.OrdinalIgnoreCase) >= 0)
                                     .FirstOrDefault().Item2);
@@ -1719,9 +1724,15 @@ namespace Torratra.Instruments.Devices
                         case SpectrometerType.WagonHound_FIT:
                             //Upload Vybrid.bin
                             err = await EmbeddedResourceToByteArray(err, MqxFirmwareFilePath);
-                            err = await UploadFile(err, EmbeddedResource, "/media/mmcblk0p1/TorraTra_Vybrid.bin");
+                            if (!string.IsNullOrEmpty(MqxFirmwareFilePath))
+                            {
+                                err = await UploadFile(err, EmbeddedResource, "/media/mmcblk0p1/TorraTra_Vybrid.bin");
+                            }
                             err = await EmbeddedResourceToByteArray(err, VcommFirmwareFilePath);
-                            err = await UploadFile(err, EmbeddedResource, "/media/mmcblk0p1/VCOMM_ProcessorCPP");
+                            if (!string.IsNullOrEmpty(VcommFirmwareFilePath))
+                            {
+                                err = await UploadFile(err, EmbeddedResource, "/media/mmcblk0p1/VCOMM_ProcessorCPP");
+                            }
                             //Reboot
                             err = await RebootDevice(err);
                             break;
@@ -1732,11 +1743,20 @@ namespace Torratra.Instruments.Devices
                         case SpectrometerType.WagonHould_NIR:
                         case SpectrometerType.MiraM1:
                             err = await EmbeddedResourceToByteArray(err, NorthForkFirmwareFilePath);
-                            err = UpdateNorthForkFirmware(EmbeddedResource);
+                            if (!err.IsAnError && !string.IsNullOrEmpty(NorthForkFirmwareFilePath))
+                            {
+                                err = UpdateNorthForkFirmware(EmbeddedResource);
+                            }
                             err = await EmbeddedResourceToByteArray(err, FoxCreekFirmwareFilePath);
-                            err = UpdateFoxCreekFirmware(EmbeddedResource);
+                            if (!err.IsAnError && !string.IsNullOrEmpty(FoxCreekFirmwareFilePath))
+                            {
+                                err = UpdateFoxCreekFirmware(EmbeddedResource);
+                            }
                             err = await EmbeddedResourceToByteArray(err, WagonHoundFirmwareFilePath);
-                            err = UpdateWagonHoundFirmware(EmbeddedResource);
+                            if (!err.IsAnError && !string.IsNullOrEmpty(WagonHoundFirmwareFilePath))
+                            {
+                                err = UpdateWagonHoundFirmware(EmbeddedResource);
+                            }
                             err = await RebootDevice(err);
                             break;
                     }
@@ -2038,7 +2058,7 @@ namespace Torratra.Instruments.Devices
                     .Error;
                 if (!retval.IsAnError)
                 {
-                    Session.SendBytes(byteArray);
+                    retval = Session.SendBytes(byteArray).Error;
                     completed = true;
                 }
                 else
