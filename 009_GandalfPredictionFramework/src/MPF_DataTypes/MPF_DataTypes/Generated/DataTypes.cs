@@ -682,8 +682,14 @@ namespace IxbeRo.Prediction {
             if (propertySequence.ConvolutionBlock != null) {
                 tmp.Add(propertySequence.ConvolutionBlock);
             }
+            if (propertySequence.DetrendBlock != null) {
+                tmp.Add(propertySequence.DetrendBlock);
+            }
             if (propertySequence.PCAPredictBlock != null) {
                 tmp.Add(propertySequence.PCAPredictBlock);
+            }
+            if (propertySequence.RegressionVectorPredictBlock != null) {
+                tmp.Add(propertySequence.RegressionVectorPredictBlock);
             }
 
             this.Items = tmp.ToArray();
@@ -819,7 +825,7 @@ namespace IxbeRo.Prediction {
 
                 // promote the children
                 this.Items = null;
-                foreach (var child in baseSequence.Items) {
+                foreach (var child in baseSequence.Items ?? new blockType[0]) {
                     var type = child.GetType();
                     if (type == typeof(velvivelDetrendBlockType)) {
                         this.DetrendBlock = (velvivelDetrendBlockType)(object)child;
@@ -829,6 +835,9 @@ namespace IxbeRo.Prediction {
                     }
                     else if (type == typeof(velvivelPCAPredictBlockType)) {
                         this.PCAPredictBlock = (velvivelPCAPredictBlockType)(object)child;
+                    }
+                    else if (type == typeof(velvivelRegressionVectorPredictBlockType)) {
+                        this.RegressionVectorPredictBlock = (velvivelRegressionVectorPredictBlockType)(object)child;
                     }
                 }
             }
