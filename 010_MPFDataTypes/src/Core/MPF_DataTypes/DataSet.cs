@@ -188,6 +188,17 @@ namespace IxbeRo.DataTypes
         }
 
         /// <summary>
+        /// Attaches the collection change handler after deserialization.
+        /// </summary>
+        /// <param name="context">The streaming context.</param>
+        [OnDeserialized]
+        private void AttachListChangedAfterDeserialization(StreamingContext context)
+        {
+            CollectionChanged -= listChanged;
+            CollectionChanged += listChanged;
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="DataSet" /> class.
         /// </summary>
         /// <param name="datasetName">Name of the dataset.</param>
@@ -483,7 +494,10 @@ namespace IxbeRo.DataTypes
                 _supressHistory = true;
                 for (int i = 0; i < args.NewItems.Count; i++)
                 {
-                    RemoveAt(args.NewStartingIndex + i);
+                    if (args.Action == NotifyCollectionChangedAction.Replace)
+                        Items[args.NewStartingIndex + i] = (ISample)args.OldItems[i];
+                    else
+                        Items.RemoveAt(args.NewStartingIndex + i);
                 }
                 _supressHistory = temp;
                 //throw error
