@@ -1013,7 +1013,8 @@ namespace Torratra.Processing
             var residum = SubtractVectors(spectrumEstRef, mixtureElt);
             var dictDim3 = dict.Length / _spectrumSize;
             var param3 = new int[] {dictDim3};
-            dgemv_(_noTransp, _m, param3, _alpha, dict, _lda, cest_tmp2, _incx, _beta, residum, _incy);
+            var param4 = new float[] {1};
+            dgemv_(_noTransp, _m, param3, _alpha, dict, _lda, cest_tmp2, _incx, param4, residum, _incy);
             var r = (float) Norm(residum);
 
             return new Tuple<float[], float>(spectrumEstRef, r);
