@@ -187,6 +187,8 @@ namespace Torratra.Processing
                             break;
                         }
                     }
+                    result.AcquireDateTime = DateTime.Now;
+                    result.FirstWavenumber = firstWavenumber;
                 }
             }
             catch ( Exception e )
