@@ -55,7 +55,7 @@ namespace Torratra.Processing
             {
                 ++twoPow;
                 fftdim = (int) Math.Pow(2, twoPow);
-                if (twoPow>14)
+                if (twoPow >= 30)
                 {
                     break;
                 }
