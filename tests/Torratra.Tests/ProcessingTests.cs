@@ -56,6 +56,10 @@ namespace Torratra.Tests
             Assert.InRange(corrected[1201], 2800, 3200);
             var normalized = SpectralMath.Normalize(corrected);
             Assert.Equal(1.0, normalized.Max(), 6);
+
+            // a falling background whose last window marks the second-to-last point
+            var falling = Enumerable.Range(0, 1022).Select(i => 3000f - i).ToList();
+            Assert.Equal(1022, SpectralMath.Baseline(falling, falling.Count, 115).Count);
         }
 
         [Fact]

@@ -338,7 +338,7 @@ namespace Torratra.Processing
             NaturalCubicSpline(xData, splineInput, out splineResult, 20);
             var max = splineResult.Max();
             var min = splineResult.Min();
-            var half = (max - min) / (double) 2;
+            var half = min + (max - min) / (double) 2;
             var a1 = -1.0;
             var a2 = -1.0;
             var resultingCount = splineResult.Count(); 
@@ -728,7 +728,7 @@ namespace Torratra.Processing
         public static SpectrumItem AverageSpectrumItems(List<SpectrumItem> spectrumItems)
         {
             var result = new SpectrumItem();
-            if (spectrumItems != null && spectrumItems.Count > 1)
+            if (spectrumItems != null && spectrumItems.Count > 0)
             {
                 var count = spectrumItems[0].Intensities.Count;
                 result.Intensities = new List<float>(count);
@@ -938,7 +938,7 @@ namespace Torratra.Processing
                 }
             }
 
-            var firstValue = peakPoints[0].X;
+            var firstValue = peakPoints.Count > 0 ? peakPoints[0].X : 0;
             var finalPeaktPoints =
                 (peakPoints.Where(peak => peak.Y > intensityThreshold)).ToList().OrderBy(p => p.X).ToList();
             return finalPeaktPoints;
@@ -1215,7 +1215,7 @@ namespace Torratra.Processing
             var nSize = intensities.Count;
             var tbb = new List<int>(nSize);
 
-            while (component < nSize - 1)
+            while (component < nSize)
             {
                 while (mapArray[nextBlankSpotIndex] == 0)
                 {
