@@ -92,6 +92,8 @@ namespace Torratra.ViewModels
                     {
                         if (err.ErrorCode.Equals(ErrorCodeEnum.MT_EC_COMQAS_NOTCALIBRATED))
                             calibrationMessage = $"{ViewModelStrings.CalibrateFailedStandard} {err.ErrorMessage}";
+                        else
+                            calibrationMessage = err.ErrorMessage;
                     }
                     else
                         calibrationMessage = ViewModelStrings.CalibrateSucceeded;
@@ -238,12 +240,22 @@ namespace Torratra.ViewModels
             _spectrometerVm.IsDeviceBusy = true;
             _spectrometerVm.IsLaserFiring = true;
             string json = "";
-            await Task.Factory.StartNew(() => 
+            try
             {
-               json = linux.NorthFork?.SelfTest().Response;
-            });
-            _spectrometerVm.IsLaserFiring = false;
-            _spectrometerVm.IsDeviceBusy = false;
+                await Task.Factory.StartNew(() => 
+                {
+                   json = linux.NorthFork?.SelfTest().Response;
+                });
+            }
+            catch (Exception eX)
+            {
+                new ERR(false).LogException(eX);
+            }
+            finally
+            {
+                _spectrometerVm.IsLaserFiring = false;
+                _spectrometerVm.IsDeviceBusy = false;
+            }
             var deserial = JsonTools.Deserialize<SuitabilityTest>(json);
             if (deserial == null)
                 _messageWindows.MksMessageOkay(ViewModelStrings.SystemSuitabilityTest, ViewModelStrings.SuitabilityTestFailGeneric, "");
@@ -292,17 +304,27 @@ namespace Torratra.ViewModels
             string FacGetJson = "";
             string QCReport = "";
             _spectrometerVm.IsDeviceBusy = true;
-            await Task.Factory.StartNew(() =>
+            try
             {
-                SelfTestJson = linux.NorthFork?.SelfTest().Response;
-                FacGetJson = linux.NorthFork?.FactoryGetString();
-                QCReport = _spectrometerVm.GetQcReport();
-            });
-            _spectrometerVm.IsDeviceBusy = false;
+                await Task.Factory.StartNew(() =>
+                {
+                    SelfTestJson = linux.NorthFork?.SelfTest().Response;
+                    FacGetJson = linux.NorthFork?.FactoryGetString();
+                    QCReport = _spectrometerVm.GetQcReport();
+                });
+            }
+            catch (Exception eX)
+            {
+                new ERR(false).LogException(eX);
+            }
+            finally
+            {
+                _spectrometerVm.IsDeviceBusy = false;
+            }
             //Get SST Data
             var testData = JsonTools.Deserialize<SuitabilityTest>(SelfTestJson);
             List<DbSst> sstdata = ComplianceController.Singleton().Database.SstQuery.GetAll();
-            sstdata = (sstdata.Where(x => x.DeviceSerialNum.Equals(testData.DeviceSerialNum))).ToList();
+            sstdata = (sstdata.Where(x => x.DeviceSerialNum.Equals(testData?.DeviceSerialNum))).ToList();
 
             RecordHandler recordHandler = new RecordHandler();
             var defaultFilename = $"{ViewModelStrings.DeviceSupportFile}_{_spectrometerVm.SerialNumber}_{DateTime.UtcNow.ToString("yy_MM_dd_HH_mm_ss")}";
