@@ -93,7 +93,7 @@ namespace Torratra.ViewModels
                 }
                 else
                 {
-                    items.AddRange(cells.Cast<Cell>().Select(t => t.Record.DataItem as SpectrumItem));
+                    items.AddRange(cells.Cast<Cell>().Select(t => t.Record.DataItem as SpectrumItem).Where(s => s != null));
                 }
             }
 
