@@ -308,6 +308,13 @@ namespace Torratra.ViewModels
             JumpToModeDecorator.CheckBoxDecorator.PropertyChanged += CheckBoxDecoratorOnPropertyChanged;
             StepperOneSpinDecorator.CheckBoxDecorator.PropertyChanged += SpinOneCheckBoxChanged;
             StepperTwoSpinDecorator.CheckBoxDecorator.PropertyChanged += SpinTwoCheckBoxChanged;
+            SpinTwoCheckBoxChanged(this, null);
+            if (StepperOneSpinDecorator.CheckBoxDecorator.IsChecked || !JumpToModeDecorator.CheckBoxDecorator.IsChecked) {
+                SpinOneCheckBoxChanged(this, null);
+            }
+            else {
+                CheckBoxDecoratorOnPropertyChanged(this, null);
+            }
         }
 
         public void SaveCurrentDualStepperSettings(DualStepperSettings dualStepperSettings) {
