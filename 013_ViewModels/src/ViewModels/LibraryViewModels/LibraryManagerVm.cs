@@ -236,7 +236,7 @@ namespace Torratra.ViewModels.LibraryViewModels
             IsCreateMode = false;
             IsDirty = false;
             SelectedTab = 0;
-            _readOnly = _currentLibrary.SignatureLevel > 0;
+            _readOnly = _currentLibrary?.SignatureLevel > 0;
 
             if (EditViewLibraryEnabled)
             {

@@ -238,7 +238,7 @@ namespace Torratra.ViewModels.LibraryViewModels
             this.IsCreateMode = false;
             this.IsDirty = false;
             this.SelectedTab = 0;
-            _readOnly = _currentLibrary.SignatureLevel > 0;
+            _readOnly = _currentLibrary?.SignatureLevel > 0;
             if (EditViewLibraryEnabled)
             {
                 Manager.MainWpfManager.Instance.MainArea.SetControl("ModelEdit");
