@@ -144,11 +144,13 @@ namespace Torratra.ViewModels
                     var saveFileResult = saveFileDialog.ShowDialog();
                     if (saveFileResult != null && (bool)saveFileResult)
                     {
+                        var reportCount = _deviceSyncController.SyncedSSts.Count();
+                        var reportIndex = 0;
                         foreach (var test in _deviceSyncController.SyncedSSts)
                         {
                             test.Expired = new Common.GlobalDateTime(true).UnixTime > test.DeviceMetaData.SmartTipExpireDate;
 
-                            var savePath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(saveFileDialog.FileName), $"{Torratra.ViewModels.ViewModelStrings.SuitabilityReportName}{DateTime.UtcNow.ToString("yy_MM_dd_HH_mm_ss")}.pdf");
+                            var savePath = reportCount == 1 ? saveFileDialog.FileName : System.IO.Path.Combine(System.IO.Path.GetDirectoryName(saveFileDialog.FileName), $"{System.IO.Path.GetFileNameWithoutExtension(saveFileDialog.FileName)}_{++reportIndex}.pdf");
 
                             ReportController.Singleton().SSTReport(savePath, test, new Torratra.DataTypes.User { UserName = test.UserName });
                         }
