@@ -107,7 +107,7 @@ namespace Torratra.ViewModels.LibraryViewModels
 
                 if (_currentLibrary != null)
                 {
-                    _currentSamples = _currentLibrary.Library.Samples;
+                    _currentSamples = new List<LibrarySample>(_currentLibrary.Library.Samples);
                     _currentSample = _currentSamples.FirstOrDefault();
                     _isCreateMode = string.IsNullOrEmpty(_currentLibrary.Name);
                     _readOnly = _currentLibrary.SignatureLevel > 0;
