@@ -148,6 +148,10 @@ namespace Torratra.ViewModels
                     UpdateChart();
                 }
             }
+            else
+            {
+                UpdateChart();
+            }
 
         }
 
