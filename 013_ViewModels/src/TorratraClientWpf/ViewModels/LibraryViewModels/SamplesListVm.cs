@@ -50,7 +50,7 @@ namespace Torratra.ViewModels.LibraryViewModels
             CantSaveMessage = LibraryStrings.NoChanges;
             _samplesToAddList = new List<SampleAdapter>();
             ToDate = DateTime.Now;
-            var d = _samples.Any() ? DateTimeOffset.FromUnixTimeSeconds(_samples.Min(x => x.Sample.ComplianceMetaData.Created)).DateTime : DateTime.Now;
+            var d = _samples.Any() ? DateTimeOffset.FromUnixTimeSeconds(_samples.Min(x => x.Sample.ComplianceMetaData.Created)).LocalDateTime : DateTime.Now;
             FromDate = new DateTime(d.Year, d.Month, d.Day,0,0,0);
             
         }
@@ -195,7 +195,7 @@ namespace Torratra.ViewModels.LibraryViewModels
         {
             SampleNameSearchBox.Text = String.Empty;
             ToDate = DateTime.Now;
-            var d = _samples.Any() ? DateTimeOffset.FromUnixTimeSeconds(_samples.Min(x => x.Sample.ComplianceMetaData.Created)).DateTime : DateTime.Now;
+            var d = _samples.Any() ? DateTimeOffset.FromUnixTimeSeconds(_samples.Min(x => x.Sample.ComplianceMetaData.Created)).LocalDateTime : DateTime.Now;
             FromDate = new DateTime(d.Year, d.Month, d.Day, 0, 0, 0);
             
         }
