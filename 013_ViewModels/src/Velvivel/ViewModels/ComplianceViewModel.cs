@@ -459,8 +459,10 @@ namespace Torratra.ViewModels
             var filePath=recordHandler.OpenDatabaseDialog(  );
             if (!DataTypes.DataTypesExtensions.IsNullOrEmpty(filePath)&&_messageWindows.MksMessageYesNo(ViewModels.ViewModelStrings.RestoreDb, ViewModels.ViewModelStrings.RestoreDbQuestion, string.Empty))
             {
-                System.IO.File.Delete(System.IO.Path.Combine(Compliance.SQL.SqlStrings.DatabaseLocation(), Compliance.SQL.SqlStrings.DatabaseFileName));
-                System.IO.File.Copy(filePath, System.IO.Path.Combine(Compliance.SQL.SqlStrings.DatabaseLocation(), Compliance.SQL.SqlStrings.DatabaseFileName));
+                var restoreTarget = System.IO.Path.Combine(Compliance.SQL.SqlStrings.DatabaseLocation(), Compliance.SQL.SqlStrings.DatabaseFileName);
+                System.IO.File.Copy(filePath, restoreTarget + ".restore", true);
+                System.IO.File.Delete(restoreTarget);
+                System.IO.File.Move(restoreTarget + ".restore", restoreTarget);
 
                 var RestoreEvent = new Compliance.ORM.VirtualObjects.DbEvents(DataTypes.EventType.DataBase, DataTypes.EventAction.DatabaseRestore, _complianceController.CurrentUser.UserName, string.Empty, string.Format(ViewModels.ViewModelStrings.DbRestoredDetails, filePath));
                 _complianceController.EventController.Add(RestoreEvent);
