@@ -1142,8 +1142,18 @@ namespace Torratra.ViewModels
 
             await Task.Run(() =>
             {
-                barcode = NorFork.ScanBarcode().Response;
-                _spectrometerViewModel.IsDeviceBusy = false;
+                try
+                {
+                    barcode = NorFork?.ScanBarcode().Response ?? string.Empty;
+                }
+                catch (Exception)
+                {
+                    barcode = string.Empty;
+                }
+                finally
+                {
+                    _spectrometerViewModel.IsDeviceBusy = false;
+                }
             });
 
             if (!barcode.IsNullOrEmpty())
@@ -1433,7 +1443,7 @@ namespace Torratra.ViewModels
                     {
                         SignatureViewModel ctx = (SignatureViewModel)signatureWindow.DataContext;
                         var userGuid = Sha1Key.GuidFromString(ctx.UserNameDecorator.Text);
-                        var workingSamples = singleSignSamples.Where(x => SampleController.LoadDbSample(x.SampleId).LevelOneSignatures.Any(y => y.User != userGuid)).ToList();
+                        var workingSamples = singleSignSamples.Where(x => SampleController.LoadDbSample(x.SampleId).LevelOneSignatures.All(y => y.User != userGuid)).ToList();
                         
                         if (workingSamples.Count != singleSignSamples.Count)
                         {
