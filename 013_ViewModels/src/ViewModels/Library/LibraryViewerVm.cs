@@ -76,7 +76,7 @@ namespace Torratra.ViewModels.LibraryViewModels
 
                 if (_currentLibrary != null)
                 {
-                    _currentSamples = _currentLibrary.Library.Samples;
+                    _currentSamples = new List<LibrarySample>(_currentLibrary.Library.Samples);
                     _currentSample = _currentSamples.FirstOrDefault();
                     _isCreateMode = string.IsNullOrEmpty(_currentLibrary.Name);
 
@@ -493,7 +493,7 @@ namespace Torratra.ViewModels.LibraryViewModels
                     CantSaveMessage = LibrarySamples.Count > 2000
                         ? WpfComponents.WpfStrings.LibraryStrings.ToManySamples
                         : CantSaveMessage;
-                    CantSaveMessage = CurrentLibraryDescriptionBox.IsDirty || _isDirty
+                    CantSaveMessage = CurrentLibraryDescriptionBox.IsDirty || TrainingSampleNameBox.IsDirty || _isDirty
                         ? CantSaveMessage
                         : WpfComponents.WpfStrings.LibraryStrings.NoChanges;
                     CantSaveMessage = _readOnly ? WpfComponents.WpfStrings.LibraryStrings.READONLY : CantSaveMessage;
