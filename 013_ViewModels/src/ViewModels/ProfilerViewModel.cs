@@ -285,7 +285,7 @@ namespace Torratra.ViewModels
             get { return Settings.CurrentExperiment.AboveBelow; }
             set
             {
-                Settings.CurrentExperiment.AboveBelow = true;
+                Settings.CurrentExperiment.AboveBelow = value;
                 if (Settings.CurrentExperiment.AboveBelow)
                 {
                     Positions.Clear();
