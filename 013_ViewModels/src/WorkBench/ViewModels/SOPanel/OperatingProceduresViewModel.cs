@@ -2984,7 +2984,7 @@ namespace Torratra.ViewModels
             string barcode = string.Empty;
             await Task.Run(() =>
             {
-                barcode = norfork.ScanBarcode().Response;
+                barcode = norfork?.ScanBarcode().Response ?? string.Empty;
                 SpectrometerVm.IsDeviceBusy = false;
             });
             SpectrometerVm.IsDeviceBusy = false;
