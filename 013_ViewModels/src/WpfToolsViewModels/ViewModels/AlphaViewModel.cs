@@ -370,6 +370,7 @@ namespace Torratra.ViewModels
         private void OpenMixtureAnalysis(object param)
         {
             _windowManager.CreateSpectralProcessingWindow(this);
+            _windowManager.ShowSpectralProcessingWindow();
         }
 
                 public string CommandTimeout
