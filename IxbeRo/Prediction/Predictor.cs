@@ -94,9 +94,9 @@ namespace IxbeRo.Prediction
 			}
 			using (StreamWriter fs = new StreamWriter(modelSerialStream))
 			{
-				var bla = new { PredictionModel = _model };
+				var root = new { PredictionModel = _model };
 
-				fs.Write(JsonConvert.SerializeObject(bla, new JsonSerialization.MPFJsonSerializerSettings()));
+				fs.Write(JsonConvert.SerializeObject(root, new JsonSerialization.MPFJsonSerializerSettings()));
 			}
 		}
 
@@ -109,9 +109,9 @@ namespace IxbeRo.Prediction
 
 			StreamWriter fs = new StreamWriter(modelSerialStream);
 
-			var bla = new { PredictionModel = _model };
+			var root = new { PredictionModel = _model };
 
-			fs.Write(JsonConvert.SerializeObject(bla, new JsonSerialization.MPFJsonSerializerSettings()));
+			fs.Write(JsonConvert.SerializeObject(root, new JsonSerialization.MPFJsonSerializerSettings()));
 			fs.Flush();
 
 			modelSerialStream.Seek(0, SeekOrigin.Begin);
@@ -120,9 +120,9 @@ namespace IxbeRo.Prediction
 
 		public string SerializeJsonToString()
 		{
-			var bla = new { PredictionModel = _model }; //anonymous encapsulation is needed, since root "PredictionModel" is an implicit encapsulation, so there is no way to signal adding the root element implicitly
+			var root = new { PredictionModel = _model }; //anonymous encapsulation is needed, since root "PredictionModel" is an implicit encapsulation, so there is no way to signal adding the root element implicitly
 
-			return JsonConvert.SerializeObject(bla, new JsonSerialization.MPFJsonSerializerSettings());
+			return JsonConvert.SerializeObject(root, new JsonSerialization.MPFJsonSerializerSettings());
 		}
 
 		public PredictionResult[] Predict(DataSet data)
