@@ -299,7 +299,7 @@ namespace Controllers
 
         public bool CanSignLevelTwo()
         {
-            return CanSignLevelOne() && _currentUser.GroupId < 2;
+            return CanSignLevelOne() && _currentUser.GroupId < (int)UserGroups.RoutineUser;
         }
 
         public bool CanWithdrawSignatures()
@@ -309,7 +309,7 @@ namespace Controllers
 
         public bool CanDelete()
         {
-            return CanSignLevelOne() && _currentUser.GroupId < 2;
+            return CanSignLevelOne() && _currentUser.GroupId < (int)UserGroups.RoutineUser;
         }
 
         public bool AddEvent(EventType eventType, EventAction eventAction, string deviceSerialNum, string details)

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Torratra.Common;
 using Torratra.Compliance.ORM.VirtualObjects;
+using Torratra.Compliance.Resources;
 using Torratra.DataTypes;
 using Torratra.DataTypes.VirtualObjects.Signatures;
 
@@ -65,7 +66,7 @@ namespace Controllers
                                 }
                                 break;
                             case 2:
-                                if (user.GroupId < 2)
+                                if (user.GroupId < (int)UserGroups.RoutineUser)
                                 {
                                     allowSig = true;
                                 }
@@ -178,7 +179,7 @@ namespace Controllers
         {
             DbUser returnValue = null;
             var user = ComplianceController.Singleton().UsersController.GetUser(userGuid);
-            if (user != null && user.Enabled && user.Password == userPassword && user.GroupId < 2)
+            if (user != null && user.Enabled && user.Password == userPassword && user.GroupId < (int)UserGroups.RoutineUser)
             {
                 returnValue = user;
             }

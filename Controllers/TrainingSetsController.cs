@@ -352,7 +352,7 @@ namespace Controllers
         /// <returns></returns>
         public bool CanSignLevelTwo()
         {
-            return CanSignLevelOne() && (_currentUser.GroupId < 2);
+            return CanSignLevelOne() && (_currentUser.GroupId < (int)UserGroups.RoutineUser);
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace Controllers
         /// <returns></returns>
         public bool CanDelete()
         {
-            return CanSignLevelOne() && (_currentUser.GroupId < 2);
+            return CanSignLevelOne() && (_currentUser.GroupId < (int)UserGroups.RoutineUser);
         }
 
         #endregion

@@ -267,7 +267,7 @@ namespace Torratra.ViewModels
             // compliance mode
             if (GlobalParams.IsVelvivel)
             {
-                if (ComplianceController.Singleton().CurrentUser.GroupId < 2)
+                if (ComplianceController.Singleton().CurrentUser.GroupId < (int)Torratra.Compliance.Resources.UserGroups.RoutineUser)
                 {
                     ComplianceVm.TrainingSetManagerVm.RefreshItemsListerner(ComplianceController.Singleton().TrainingSetsController.RefreshEvent);
                     ComplianceVm.LibraryManagerVm.RefreshItemsListerner(ComplianceController.Singleton().LibraryController.RefreshEvent);
