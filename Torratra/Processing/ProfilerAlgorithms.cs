@@ -182,8 +182,6 @@ namespace Torratra.Processing
                         else
                             // No improvement
                         {
-                            result.AcquireDateTime = DateTime.Now;
-                            result.FirstWavenumber = firstWavenumber;
                             break;
                         }
                     }
