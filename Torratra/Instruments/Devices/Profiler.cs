@@ -142,7 +142,7 @@ namespace Torratra.Instruments.Devices
 
         public async Task<ERR> ProfilerReferencingOnce(ERR err)
         {
-            var _ = await BaseSendCommandGetStdTerminatedResponse(err, "", 0);
+            var _ = await BaseSendCommandGetStdTerminatedResponse(err, "profiler referencing once", 0);
             return err;
         }
 
