@@ -869,7 +869,7 @@ internal partial class Module1
                 {
                     flag = 1;
                 }
-                else if(joo((lmx.c_big_int*) ((sbyte*)r_lhs_in + 4), (lmx.c_big_int*) ((sbyte*)r_rhs_in + 4)) && jpj((std.ge*) ((sbyte*)r_lhs_in + 28), (std.ge*) ((sbyte*)r_rhs_in + 28)) < 0)
+                else if(joo((lmx.c_big_int*) ((sbyte*)r_lhs_in + 4), (lmx.c_big_int*) ((sbyte*)r_rhs_in + 4)) && jpj((std.ge*) ((sbyte*)r_lhs_in + 28), (std.ge*) ((sbyte*)r_rhs_in + 28)) > 0)
                 {
                     flag = 1;
                 }
@@ -885,7 +885,7 @@ internal partial class Module1
                 {
                     flag = 1;
                 }
-                else if(joo((lmx.c_big_int*) ((sbyte*)r_lhs_in + 4), (lmx.c_big_int*) ((sbyte*)r_rhs_in + 4)) && jpj((std.ge*) ((sbyte*)r_lhs_in + 28), (std.ge*) ((sbyte*)r_rhs_in + 28)) > 0)
+                else if(joo((lmx.c_big_int*) ((sbyte*)r_lhs_in + 4), (lmx.c_big_int*) ((sbyte*)r_rhs_in + 4)) && jpj((std.ge*) ((sbyte*)r_lhs_in + 28), (std.ge*) ((sbyte*)r_rhs_in + 28)) < 0)
                 {
                     flag = 1;
                 }
@@ -898,7 +898,7 @@ internal partial class Module1
         }
         else
         {
-            if(*(byte*) r_lhs_in == 0)
+            if(*(byte*) r_lhs_in != 0)
             {
                 result = true;
             }
