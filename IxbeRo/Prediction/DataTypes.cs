@@ -685,6 +685,9 @@ namespace IxbeRo.Prediction {
             if (propertySequence.DetrendBlock != null) {
                 tmp.Add(propertySequence.DetrendBlock);
             }
+            if (propertySequence.ModelBuilderDirective_PCAPredictBlock != null) {
+                tmp.Add(propertySequence.ModelBuilderDirective_PCAPredictBlock);
+            }
             if (propertySequence.PCAPredictBlock != null) {
                 tmp.Add(propertySequence.PCAPredictBlock);
             }
@@ -807,6 +810,7 @@ namespace IxbeRo.Prediction {
     /// </summary>
     public class SequenceInPropertyFormat : sequenceBlockType {
         public velvivelPCAPredictBlockType PCAPredictBlock { get; set; }
+        public ModelBuilderDirective_velvivelPCAPredictBlockType ModelBuilderDirective_PCAPredictBlock { get; set; }
         public velvivelRegressionVectorPredictBlockType RegressionVectorPredictBlock { get; set; }
         public velvivelConvolutionBlockType ConvolutionBlock { get; set; }
         public velvivelDetrendBlockType DetrendBlock { get; set; }
@@ -832,6 +836,9 @@ namespace IxbeRo.Prediction {
                     }
                     else if (type == typeof(velvivelConvolutionBlockType)) {
                         this.ConvolutionBlock = (velvivelConvolutionBlockType)(object)child;
+                    }
+                    else if (type == typeof(ModelBuilderDirective_velvivelPCAPredictBlockType)) {
+                        this.ModelBuilderDirective_PCAPredictBlock = (ModelBuilderDirective_velvivelPCAPredictBlockType)(object)child;
                     }
                     else if (type == typeof(velvivelPCAPredictBlockType)) {
                         this.PCAPredictBlock = (velvivelPCAPredictBlockType)(object)child;

@@ -60,6 +60,12 @@ namespace Torratra.Tests
             Assert.Contains("\"NumberOfPC\": 2", result.JsonModel);
             Assert.All(PValues(result.JsonModel, trainingSet), p => Assert.InRange(p, 0.05, 1));
             Assert.All(PValues(result.JsonModel, new[] { Spectrum(new Random(8), 600, 1100, 1600) }), p => Assert.InRange(p, 0, 0.001));
+
+            var template = (IxbeRo.Prediction.PredictionModel)new System.Xml.Serialization.XmlSerializer(typeof(IxbeRo.Prediction.PredictionModel))
+                .Deserialize(new StringReader(File.ReadAllText(new PValueModelController().ModelTemplatePath)));
+            var blocks = template.SequenceBlock.Items.Select(b => b.GetType()).ToList();
+            template.SequenceWithItemsAsProperties = template.SequenceWithItemsAsProperties;
+            Assert.Equal(blocks, template.SequenceBlock.Items.Select(b => b.GetType()));
         }
 
         [Fact]
