@@ -597,6 +597,7 @@ namespace Torratra.DataTypes
             }
             catch (Exception)
             {
+                spectrumItem = null;
             }
             return spectrumItem;
         }

@@ -452,6 +452,12 @@ namespace Torratra.Records
         {
             try
             {
+                if (spectra.Contains(null))
+                {
+                    err.SetError(ErrorCodeEnum.BadData, string.Format("A spectrum is not written to {0}", path));
+                    return err;
+                }
+
                 switch (Path.GetExtension(path).ToLowerInvariant())
                 {
                     case RecordExtensions.Spc:

@@ -229,6 +229,7 @@ namespace Torratra.Tests
 
             Assert.True(_handler.Export(op, InFolder("op.txt")).IsAnError);
             Assert.True(_handler.Export(op, InFolder("plain.json"), true).IsAnError);
+            Assert.True(_handler.Export(new Sample { Name = "Bare" }, InFolder("bare.rmn")).IsAnError);
             Assert.True(_handler.SaveRmnFile(new ERR(false), InFolder("two.spc"), new List<SpectrumItem> { new SpectrumItem(), new SpectrumItem() }).IsAnError);
         }
 
